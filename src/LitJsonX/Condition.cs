@@ -1,0 +1,14 @@
+namespace LitJsonX
+{
+    /// <summary>
+    /// Context states used while writing JSON.
+    /// </summary>
+    internal enum Condition
+    {
+        InArray,
+        InObject,
+        NotAProperty,
+        Property,
+        Value
+    }
+}

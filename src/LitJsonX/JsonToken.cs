@@ -1,0 +1,25 @@
+using System;
+
+
+namespace LitJsonX
+{
+    /// <summary>
+    /// Tokens a reader reports while moving through JSON.
+    /// </summary>
+    public enum JsonToken
+    {
+        None,
+
+        ObjectStart,
+        PropertyName,
+        ObjectEnd,
+        ArrayStart,
+        ArrayEnd,
+        Int,
+        Long,
+        Double,
+        String,
+        Boolean,
+        Null
+    }
+}
