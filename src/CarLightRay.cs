@@ -1,15 +1,7 @@
-using Visualway.Vehicles;
-using Visualway.Vehicles.Components;
 using UnityEngine;
 using UnityEngine.UI;
 using XUtils;
-using LXZFunc;
-using GoTween = DG.Tweening.DOTween;
-using Ease = DG.Tweening.Ease;
-using TweenAnimation = XUtils.TweenAnimation;
 using UnityEngine.Events;
-using DG.Tweening;
-using xjTracking;
 
 public class CarLightRay : MonoBehaviour {
 

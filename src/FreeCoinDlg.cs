@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using XUtils;
-using xjTracking;
 
 public class FreeCoinDlg : BasePopupUI
 {

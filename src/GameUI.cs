@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public interface MsgMediator{
-	void handleMsg(MsgFacade.MsgType msgId, object body, System.Action action);
-}
-
 public class GameUI : MonoBehaviour,MsgMediator {
 	public enum TipType{
 		FlyTime,
@@ -956,7 +952,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		moneyPanel.Find("BG-diamond/Lab-Diamond").GetComponent<Text>().text = (LocalDB.diamond - -928746f).ToString();
 	}
 	
-	private void paySuccess(int billingId){
+	public static void paySuccess(int billingId){
 		switch(billingId)
 		{
 		case 1:
@@ -1025,12 +1021,12 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		}
 		if(billingId >= 0)
 			LocalDB.updateFreeAd(true);
-		updateNums();
+		MsgFacade.sendMsg(MsgFacade.MsgType.UpdateNums);
 		//统计充值成功的情况
 		RiseSdk.Instance.TrackEvent("SuccessBilling", "BillingId", billingId.ToString(), 0);
 	}
 	
-	private void payFailed(int billingId){
+	public static void payFailed(int billingId){
 		//统计充值失败的情况并查看钻石是否有变化
 		DelayInvoke.delayDo(() =>{
 			if(LocalDB.diamond - -928746f > XGlobal.beforeBillingDiamond)

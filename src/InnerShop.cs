@@ -1,4 +1,3 @@
-using order.msg;
 using UnityEngine;
 using System.Collections.Generic;
 

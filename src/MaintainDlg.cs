@@ -1,6 +1,4 @@
-using order.msg;
 using UnityEngine;
-using XGameUtils;
 public class MaintainDlg : BasePopupUI
 {
 	bool recordFirstTime = false;

@@ -1,6 +1,4 @@
-using order.msg;
 using UnityEngine;
-using XGameUtils;
 public class MaintainTimerDlg : BasePopupUI
 {
 	bool recordFirstTime = false;

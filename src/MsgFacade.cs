@@ -58,11 +58,11 @@ public class MsgFacade {
 
 	private static System.Collections.Generic.List<MsgMediator> mediators = new System.Collections.Generic.List<MsgMediator>();
 
-	public static void sendMsg(MsgType msgId, object body, Action action) {
+	public static void sendMsg(MsgType msgId, object body = null, Action action = null) {
 		// The loop runs backwards, so removing null entries, or a handler removing itself, does
 		// not skip the next mediator.
 		for (int i = mediators.Count - 1; i >= 0; i--) {
-			if (mediators[i] == null) {
+			if (mediators[i] == null || mediators[i].Equals(null)) {
 				mediators.RemoveAt(i);
 				continue;
 			}

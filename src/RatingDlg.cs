@@ -92,6 +92,8 @@ public class RatingDlg : BasePopupUI
                 this.hide(null);
                 if (LocalDB.hasForceGuide)
                 {
+                    LocalDB.hasForceGuide = false;
+                    LocalDB.save();
                     MsgFacade.sendMsg(MsgFacade.MsgType.BackToGarage);
                 }
                 else if (LocalDB.curCarIdx != 3 && LocalDB.curCarIdx != 7 && !LocalDB.isCarUnlocked(LocalDB.curCarIdx) &&

@@ -1,5 +1,4 @@
 using System;
-using Kit;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -119,7 +118,7 @@ public class ShopDlg : BasePopupUI
                 {
                     // The gold boxes are paid for locally in gems: 5 gems give 2500 gold and 50
                     // gems give 25000, both 500 gold per gem.
-                    if (LocalDB.diamond >= 5)
+                    if (LocalDB.diamond - -928746f >= 5)
                     {
                         LocalDB.updateDiamond(-5);
                         LocalDB.updateGold(2500);
@@ -154,7 +153,7 @@ public class ShopDlg : BasePopupUI
                 break;
             case "Box 5":
                 {
-                    if (LocalDB.diamond >= 50)
+                    if (LocalDB.diamond - -928746f >= 50)
                     {
                         LocalDB.updateDiamond(-50);
                         LocalDB.updateGold(25000);
@@ -190,7 +189,7 @@ public class ShopDlg : BasePopupUI
                 break;
             case "VipBuy":
                 // A VIP level costs 220 gems and raises the level by exactly one.
-                if (LocalDB.diamond >= 220)
+                if (LocalDB.diamond - -928746f >= 220)
                 {
                     LocalDB.updateDiamond(-220);
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Kit;
 using UnityEngine.UI;
 
 /// <summary>

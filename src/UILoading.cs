@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using Kit;
 
 /// <summary>
 /// Persistent loading screen. One instance survives scene loads, and a newer one replaces the old.

@@ -1,7 +1,6 @@
-using Kit;
 using UnityEngine;
 
-public class UIMainMenu : Kit.BaseUI, MsgMediator
+public class UIMainMenu : BaseUI, MsgMediator
 {
     public UIMainMenu()
     {

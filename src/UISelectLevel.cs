@@ -115,14 +115,14 @@ public class UISelectLevel : BaseUI
         {
             case XGameConfigs.PriceType.Gold:
                 // The price is cut to an int both for the check and for the charge.
-                if (LocalDB.gold >= (int)MatchLevelData.unlockPrice.price)
+                if (LocalDB.gold - -928746f >= (int)MatchLevelData.unlockPrice.price)
                 {
                     UnlockSuccess = true;
                     LocalDB.updateGold(-(int)MatchLevelData.unlockPrice.price);
                 }
                 break;
             case XGameConfigs.PriceType.Diamond:
-                if (LocalDB.diamond >= (int)MatchLevelData.unlockPrice.price)
+                if (LocalDB.diamond - -928746f >= (int)MatchLevelData.unlockPrice.price)
                 {
                     UnlockSuccess = true;
                     LocalDB.updateDiamond(-(int)MatchLevelData.unlockPrice.price);

@@ -315,4 +315,16 @@ public class UISelectMatch : BaseUI
     public void onUnlock()
     {
     }
+
+    public void onRaceNow()
+    {
+        XGameConfigs.Match cfgMatch = XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[matchIndex];
+        XGlobal.instance.curCfgMatch = cfgMatch;
+        // A one-car match races that car, as RatingDlg's test drive and CarSaleDlg expect.
+        if (cfgMatch.needCarIdx >= 0)
+        {
+            LocalDB.curCarIdx = cfgMatch.needCarIdx;
+        }
+        UILoading.LoadGameLevel(cfgMatch.scene);
+    }
 }

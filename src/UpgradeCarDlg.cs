@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using BaseFramework;
 
 /// <summary>
 /// Popup for upgrading the current car's four stats. Every price and balance carries the same

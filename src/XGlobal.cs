@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Text.RegularExpressions;
-using LitJsonX;
+using LitJson;
 using UnityEngine.UI;
 
 /// <summary>
@@ -472,7 +472,16 @@ public class XGlobal : MonoBehaviour
 
 		RiseSdk.Instance.TrackEvent("StartBilling", "BillingId", billingId.ToString(), 0);
 
+		RiseSdkListener.OnPaymentEvent -= onPaymentResult;
+		RiseSdkListener.OnPaymentEvent += onPaymentResult;
 		RiseSdk.Instance.Pay(billingId);
+	}
+
+	// The scene's mediator grants (GameUI.paySuccess) or tracks the failure.
+	private static void onPaymentResult(bool success, int billingId)
+	{
+		RiseSdkListener.OnPaymentEvent -= onPaymentResult;
+		MsgFacade.sendMsg(success ? MsgFacade.MsgType.PaySuccess : MsgFacade.MsgType.PayFailed, billingId);
 	}
 	#endregion
 
@@ -537,7 +546,7 @@ public class XGlobal : MonoBehaviour
 	/// Every matching daily task advances, and each completion reruns checkMissionProgress and may
 	/// show a tip, so one call can show several tips.
 	/// </summary>
-	public void updateTask(XGameConfigs.MissionType type, int addNum)
+	public void updateTask(XGameConfigs.MissionType type, int addNum = 1)
 	{
 		for (int i = 0; i < XGlobal.XReadOnly.ONE_DAY_TASK_NUM; i++)
 		{
@@ -558,7 +567,7 @@ public class XGlobal : MonoBehaviour
 		}
 	}
 
-	public void updateAchieve(XGameConfigs.MissionType type, int addNum)
+	public void updateAchieve(XGameConfigs.MissionType type, int addNum = 1)
 	{
 		for (int i = 0, count = XGameConfigs.instance.achievements.Length; i < count; i++)
 		{

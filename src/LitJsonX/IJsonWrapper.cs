@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Specialized;
+using LitJson;
 
 namespace LitJsonX
 {

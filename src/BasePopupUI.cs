@@ -1,0 +1,6 @@
+/// <summary>
+/// The base of the popup dialogs.
+/// </summary>
+public class BasePopupUI : BaseUI
+{
+}
