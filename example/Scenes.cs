@@ -56,6 +56,9 @@ public static class Scenes
 				task(Cfg.MissionType.MaintenanceCar, 3, "Repair your car {num} times", 300), task(Cfg.MissionType.Elimination, 3, "Survive {num} eliminations", 400),
 				task(Cfg.MissionType.TotalStar, 15, "Collect {num} stars", 10, Cfg.PriceType.Diamond) }; // MissionItem reads achievements[id] for tasks too
 			XGlobal x = g.AddComponent<XGlobal>();
+			// the boot scene took the native screen size, which the quality settings scale
+			XGlobal.screenW = Screen.width;
+			XGlobal.screenH = Screen.height;
 			x.guideMatch = match(Cfg.MatchType.Classic, XGlobal.XReadOnly.GUIDE_SCENE, "Training Ground", 1, 1, 0);
 			x.matchModeInfo = new[] { "Finish first of all racers.", "The last car is out every 20 seconds.", "Beat one rival.",
 				"Beat the clock: the faster, the more stars.", "Try the match's car." };
@@ -142,6 +145,8 @@ public static class Scenes
 		shop.diamondTg = tab(tabs, "diamondTg", shop, "onDiamondTab");
 		shop.vipTg = tab(tabs, "vipTg", shop, "onVipTab");
 		shop.carGiftTg = tab(tabs, "carGiftTg", shop, "onCarGiftTab");
+		for (int i = 1; i <= 5; i++)
+			go("Car" + i, shop.transform.Find("carGiftContent/MatchList/Content")); // the gift packs, named as commonClick reads them
 		g.freeCoinDlg = dlg<FreeCoinDlg>("FreeCoinDlg", c);
 		MissionDlg ms = g.missionDlg = dlg<MissionDlg>("MissionDlg", c);
 		ms.originItem = dlg<MissionItem>("MissionItem", ms.transform);

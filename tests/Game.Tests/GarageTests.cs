@@ -10,7 +10,7 @@ public class GarageTests
 {
 	const float salt = -928746f;
 
-	class Probe : MsgMediator
+	internal class Probe : MsgMediator
 	{
 		public List<MsgFacade.MsgType> got = new List<MsgFacade.MsgType>();
 		public List<object> bodies = new List<object>();
@@ -35,14 +35,14 @@ public class GarageTests
 		}
 	}
 
-	static GarageUI garage(bool guideDone = true)
+	internal static GarageUI garage(bool guideDone = true)
 	{
 		TestGame.boot();
 		LocalDB.hasForceGuide = !guideDone;
 		return Object.FindObjectOfType<GarageUI>();
 	}
 
-	static GameObject button(string name)
+	internal static GameObject button(string name)
 	{
 		return new GameObject(name);
 	}

@@ -10,7 +10,7 @@ using Xunit;
 public class RaceTests
 {
 	// Loads the level-1 match subLv (or the guide race) as Race now does, without the tap to start.
-	static RaceScene load(int subLv, bool guide = false)
+	internal static RaceScene load(int subLv, bool guide = false)
 	{
 		TestGame.boot();
 		LocalDB.hasForceGuide = guide;
@@ -24,7 +24,7 @@ public class RaceTests
 	}
 
 	// The loading screen's tap, then the countdown.
-	static XCarController go(RaceScene race)
+	internal static XCarController go(RaceScene race)
 	{
 		Object.FindObjectOfType<UILoading>().OnTap();
 		while (!GameUI.isReady)
@@ -51,7 +51,7 @@ public class RaceTests
 	}
 
 	// A person steering with the arrow buttons towards the car's next node, until done or time is up.
-	static void drive(float seconds, System.Func<bool> done)
+	internal static void drive(float seconds, System.Func<bool> done)
 	{
 		XCarController p = RaceScene.instance.playerCarEngine;
 		for (float t = 0; t < seconds && !done(); t += Host.frameTime)
@@ -63,7 +63,7 @@ public class RaceTests
 		}
 	}
 
-	static int activeStars()
+	internal static int activeStars()
 	{
 		return GameUI.instance.ratingDlg.stars.Count(s => s.gameObject.activeSelf);
 	}
