@@ -12,7 +12,7 @@ public class AnimatorControler : MonoBehaviour
 	public float 普通动画延时 = -1f;
 	public float 出场动画延时 = -1f;
 	// Length of the enter and exit animations in seconds.
-	public float animTime = 0.3f;
+	private const float animTime = 0.3f;
 
 	public void Show()
 	{
@@ -33,11 +33,7 @@ public class AnimatorControler : MonoBehaviour
 			yield return wait(进场动画延时);
 			playState("Show");
 			yield return wait(animTime);
-			BaseUI ui = GetComponentInParent<BaseUI>();
-			if (ui != null)
-			{
-				ui.ShowAnimationEnd();
-			}
+			GetComponentInParent<BaseUI>().ShowAnimationEnd();
 		}
 		if (普通动画延时 >= 0f)
 		{
@@ -51,11 +47,7 @@ public class AnimatorControler : MonoBehaviour
 		yield return wait(出场动画延时);
 		playState("Hide");
 		yield return wait(animTime);
-		BaseUI ui = GetComponentInParent<BaseUI>();
-		if (ui != null)
-		{
-			ui.HideAnimationEnd();
-		}
+		GetComponentInParent<BaseUI>().HideAnimationEnd();
 	}
 
 	IEnumerator wait(float seconds)

@@ -41,7 +41,7 @@ public class AudioPlayer : MonoBehaviour
 	public void playSound(string soundName)
 	{
 		AudioSource source;
-		if (!sounds.TryGetValue(soundName, out source) || source == null)
+		if (!sounds.TryGetValue(soundName, out source))
 		{
 			source = createSoundSource(transform, 500, soundVolume, loadClip(soundName), soundName.EndsWith("_loop"), false);
 			sounds[soundName] = source;
@@ -54,7 +54,7 @@ public class AudioPlayer : MonoBehaviour
 	public void stopSound(string soundName)
 	{
 		AudioSource source;
-		if (sounds.TryGetValue(soundName, out source) && source != null)
+		if (sounds.TryGetValue(soundName, out source))
 		{
 			source.Stop();
 		}
@@ -76,10 +76,7 @@ public class AudioPlayer : MonoBehaviour
 		soundOn = on;
 		foreach (AudioSource source in sounds.Values)
 		{
-			if (source != null)
-			{
-				source.mute = !on;
-			}
+			source.mute = !on;
 		}
 	}
 
@@ -93,10 +90,7 @@ public class AudioPlayer : MonoBehaviour
 		soundVolume = volume;
 		foreach (AudioSource source in sounds.Values)
 		{
-			if (source != null)
-			{
-				source.volume = volume;
-			}
+			source.volume = volume;
 		}
 	}
 

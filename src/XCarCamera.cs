@@ -8,7 +8,7 @@ public class XCarCamera : MonoBehaviour
 {
 	public static XCarCamera instance;
 
-	public Vector3[] camOffsets = { new Vector3(0f, 2.5f, -6f), new Vector3(0f, 4f, -10f), new Vector3(0f, 1.2f, 0.5f) };
+	private Vector3[] camOffsets = { new Vector3(0f, 2.5f, -6f), new Vector3(0f, 4f, -10f), new Vector3(0f, 1.2f, 0.5f) };
 
 	public Transform[] completeFx;
 

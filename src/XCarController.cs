@@ -35,7 +35,6 @@ public class XCarController : MonoBehaviour
 	public Transform wheelFR;
 	public Transform wheelRL;
 	public Transform wheelRR;
-	public GameObject nightLights;
 
 	public float topSpeedKPH = 100f;
 	// m/s²
@@ -58,7 +57,7 @@ public class XCarController : MonoBehaviour
 	public bool autoGas;
 	[HideInInspector]
 	public bool nightLightOn;
-	// Off the ground; plain kinematics has no jumps, so only a caller sets it.
+	// Off the ground; plain kinematics has no jumps, so it stays false.
 	[HideInInspector]
 	public bool floating;
 	[HideInInspector]
@@ -109,14 +108,6 @@ public class XCarController : MonoBehaviour
 	{
 		trans = transform;
 		car = GetComponent<XAICar>();
-	}
-
-	void Start()
-	{
-		if (nightLights != null)
-		{
-			nightLights.SetActive(nightLightOn);
-		}
 	}
 
 	void Update()

@@ -67,9 +67,9 @@ public class GoRunner : MonoBehaviour
 public class GoTween
 {
 	public object target;
-	public float duration;
 	public GoTweenState state = GoTweenState.Running;
 
+	private float duration;
 	private GoTweenConfig config;
 	private float elapsed;
 	private object[] startValues;

@@ -16,17 +16,16 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1, maxDistance = 500;
 		public bool loop, mute, playOnAwake = true;
-		public bool playing;
 
 		// Unity plays such a source when it is enabled.
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
 
 		public void Play()
 		{
-			playing = clip != null;
-			if (playing && !mute && volume > 0) EngineHost.Host.log("sound: " + clip.name + (loop ? " (loop)" : "") + " at volume " + volume);
+			if (clip != null && !mute && volume > 0)
+				EngineHost.Host.log("sound: " + clip.name + (loop ? " (loop)" : "") + " at volume " + volume);
 		}
 
-		public void Stop() { playing = false; }
+		public void Stop() { }
 	}
 }

@@ -21,10 +21,10 @@ namespace UnityEngine
 		{
 			Transform t = transform;
 			Vector3 d = Quaternion.Inverse(t.rotation) * (p - t.position);
-			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * d.z, aspect = (float)Screen.width / Screen.height;
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * d.z;
+			float aspect = (float)Screen.width / Screen.height;
 			if (h == 0) return new Vector3(0.5f, 0.5f, d.z);
 			return new Vector3(d.x / (2 * h * aspect) + 0.5f, d.y / (2 * h) + 0.5f, d.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 	}
 }

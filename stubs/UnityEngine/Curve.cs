@@ -1,12 +1,12 @@
-// Engine stand-in: AnimationCurve and Keyframe (Hermite evaluation, clamped at both ends).
+// Engine stand-in: AnimationCurve and Keyframe (Hermite evaluation with the flat tangents of new Keyframe(t, v), clamped at both ends).
 using System;
 
 namespace UnityEngine
 {
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
@@ -23,8 +23,8 @@ namespace UnityEngine
 			int i = 0;
 			while (t > keys[i + 1].time) i++;
 			Keyframe a = keys[i], b = keys[i + 1];
-			float d = b.time - a.time, s = (t - a.time) / d, s2 = s * s, s3 = s2 * s;
-			return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * d * a.outTangent + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * d * b.inTangent;
+			float s = (t - a.time) / (b.time - a.time);
+			return a.value + (b.value - a.value) * s * s * (3 - 2 * s);
 		}
 	}
 }

@@ -90,10 +90,6 @@ namespace UnityEngine
 				if (live(b)) send(b, name);
 			}
 		}
-		internal static void broadcast(string name, object arg)
-		{
-			foreach (Behaviour b in behaviours.ToArray()) if (!b.dead && !b.waiting && b.go.activeInHierarchy) send(b, name, arg);
-		}
 
 		// ---- lifecycle
 		internal static Component addComponent(GameObject g, Type t)
@@ -102,7 +98,12 @@ namespace UnityEngine
 			c.go = g;
 			g.comps.Add(c);
 			if (c is Behaviour) behaviours.Add((Behaviour)c);
-			if (building > 0) { c.waiting = true; built.Add(c); fill(c, true); }
+			if (building > 0)
+			{
+				c.waiting = true;
+				built.Add(c);
+				fill(c, true);
+			}
 			else wake(c);
 			return c;
 		}
@@ -209,8 +210,9 @@ namespace UnityEngine
 		}
 		static bool serialClass(Type t)
 		{
-			return !t.IsValueType && !t.IsAbstract && !t.IsArray && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-				&& (t.Assembly == engineAsm || t.IsDefined(typeof(SerializableAttribute), false));
+			if (t.IsValueType || t.IsAbstract || t.IsArray || t.IsGenericType) return false;
+			if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
+			return t.Assembly == engineAsm || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 		static bool serialType(Type t)
 		{
@@ -220,19 +222,20 @@ namespace UnityEngine
 			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && serialType(t.GetGenericArguments()[0]);
 			return t.IsValueType || serialClass(t);
 		}
-		// serial: the fields Unity serialises (public or [SerializeField]) for the game's types; all fields for engine types
+		// the fields Unity serialises (the public ones) for the game's types; all fields for engine types
 		static Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 		static FieldInfo[] fields(Type t)
 		{
 			FieldInfo[] r;
 			if (fieldCache.TryGetValue(t, out r)) return r;
 			List<FieldInfo> l = new List<FieldInfo>();
-			for (Type b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(Behaviour) && b != typeof(Component) && b != typeof(Object) && b != typeof(object); b = b.BaseType)
+			for (Type b = t; b != null && b != typeof(object) && b != typeof(Object)
+				&& b != typeof(Component) && b != typeof(Behaviour) && b != typeof(MonoBehaviour); b = b.BaseType)
 				foreach (FieldInfo f in b.GetFields(All))
 				{
 					if (f.IsLiteral) continue;
 					if (b.Assembly == engineAsm) l.Add(f);
-					else if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serialType(f.FieldType)) l.Add(f);
+					else if (f.IsPublic && !f.IsInitOnly && !f.IsNotSerialized && serialType(f.FieldType)) l.Add(f);
 				}
 			return fieldCache[t] = l.ToArray();
 		}
@@ -241,7 +244,12 @@ namespace UnityEngine
 		internal static Object instantiate(Object orig)
 		{
 			GameObject src = goOf(orig);
-			if (src == null) { Object o = orig.clone(); o.name = orig.name + "(Clone)"; return o; }
+			if (src == null)
+			{
+				Object o = orig.clone();
+				o.name = orig.name + "(Clone)";
+				return o;
+			}
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<Component> olds = new List<Component>();
 			GameObject root = copyGo(src, map, olds);
@@ -299,7 +307,10 @@ namespace UnityEngine
 			{
 				Delegate r = null;
 				foreach (Delegate x in ((Delegate)v).GetInvocationList())
-					r = Delegate.Combine(r, x.Target != null && map.TryGetValue(x.Target, out m) ? Delegate.CreateDelegate(x.GetType(), m, x.Method) : x);
+				{
+					bool inTree = x.Target != null && map.TryGetValue(x.Target, out m);
+					r = Delegate.Combine(r, inTree ? Delegate.CreateDelegate(x.GetType(), m, x.Method) : x);
+				}
 				return r;
 			}
 			Array a = v as Array;
@@ -386,9 +397,19 @@ namespace UnityEngine
 				IEnumerator top = c.stack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
-				catch (Exception e) { Debug.LogException(e); c.done = true; break; }
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+					c.done = true;
+					break;
+				}
 				if (c.done) break;
-				if (!more) { c.stack.Pop(); if (c.stack.Count == 0) c.done = true; continue; }
+				if (!more)
+				{
+					c.stack.Pop();
+					c.done = c.stack.Count == 0;
+					continue;
+				}
 				object y = top.Current;
 				if (y is IEnumerator) { c.stack.Push((IEnumerator)y); continue; }
 				if (y is WaitForSeconds) c.until = Time.time + ((WaitForSeconds)y).s;

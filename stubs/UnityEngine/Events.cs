@@ -8,20 +8,18 @@ namespace UnityEngine.Events
 
 	public class UnityEvent
 	{
-		public List<UnityAction> calls = new List<UnityAction>();
+		internal List<UnityAction> calls = new List<UnityAction>();
+		// no caller adds one yet; kept so that Host.click can invoke a Button's onClick as the host API says
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		// A snapshot, as Unity's: listeners added or removed during the call wait for the next one.
 		public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
 	}
 
 	public class UnityEvent<T0>
 	{
-		public List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		internal List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
 	}
 }

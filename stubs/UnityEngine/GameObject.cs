@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal bool act = true, kept, asset;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -48,10 +47,19 @@ namespace UnityEngine
 		public Component GetComponent(Type t) { return findOrAdd(t); }
 		public T GetComponentInParent<T>()
 		{
-			for (Transform p = tr; p != null; p = p.par) { Component c = p.go.find(typeof(T)); if (c != null) return (T)(object)c; }
-			return GetComponent<T>();
+			for (Transform p = tr; p != null; p = p.par)
+			{
+				Component c = p.go.find(typeof(T));
+				if (c != null) return (T)(object)c;
+			}
+			return default(T);
 		}
-		public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (!c.dead && c is T) l.Add((T)(object)c); return l.ToArray(); }
+		public T[] GetComponents<T>()
+		{
+			List<T> l = new List<T>();
+			foreach (Component c in comps) if (!c.dead && c is T) l.Add((T)(object)c);
+			return l.ToArray();
+		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
@@ -67,9 +75,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 	}
@@ -88,8 +94,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Engine.stopCoroutines(this); }
 	}
 
-	public class YieldInstruction { }
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -98,9 +103,13 @@ namespace UnityEngine
 		internal int frame, fixedStep;
 		internal bool done;
 	}
-	public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction
+	public sealed class WaitForSeconds
+	{
+		internal float s;
+		public WaitForSeconds(float seconds) { s = seconds; }
+	}
+	public sealed class WaitForFixedUpdate { }
+	public class AsyncOperation
 	{
 		public bool isDone;
 		public float progress;

@@ -13,10 +13,10 @@ namespace UnityEngine
 
 		internal static bool alive(Object o) { return !ReferenceEquals(o, null) && !o.dead; }
 		public static implicit operator bool(Object o) { return alive(o); }
+		// as Unity's: null equals any destroyed object, but two objects (destroyed or not) are equal only when the same
 		public static bool operator ==(Object a, Object b)
 		{
-			bool la = alive(a), lb = alive(b);
-			if (!la || !lb) return la == lb;
+			if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return !alive(a) && !alive(b);
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
@@ -28,14 +28,23 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { if (alive(o) && !Engine.toDestroy.Contains(o)) Engine.toDestroy.Add(o); }
 		public static void DestroyImmediate(Object o) { if (alive(o)) Engine.destroyNow(o); }
-		public static void DontDestroyOnLoad(Object o) { GameObject g = Engine.goOf(o); if (g != null) g.transform.root.gameObject.kept = true; }
+		public static void DontDestroyOnLoad(Object o)
+		{
+			GameObject g = Engine.goOf(o);
+			if (g != null) g.transform.root.gameObject.kept = true;
+		}
 
 		public static Object Instantiate(Object original) { return Engine.instantiate(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.instantiate(original); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type t) { foreach (Object o in Engine.findAll(t)) return o; return null; }
-		public static T[] FindObjectsOfType<T>() where T : Object { List<T> l = new List<T>(); foreach (Object o in Engine.findAll(typeof(T))) l.Add((T)o); return l.ToArray(); }
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> l = new List<T>();
+			foreach (Object o in Engine.findAll(typeof(T))) l.Add((T)o);
+			return l.ToArray();
+		}
 		public static Object[] FindObjectsOfType(Type t) { return new List<Object>(Engine.findAll(t)).ToArray(); }
 	}
 }

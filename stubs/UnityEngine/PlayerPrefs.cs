@@ -57,9 +57,7 @@ namespace UnityEngine
 		public static void SetInt(string k, int i) { set(k, i); }
 		public static void SetFloat(string k, float f) { set(k, f); }
 		public static void SetString(string k, string s) { set(k, s ?? ""); }
-		public static int GetInt(string k) { return GetInt(k, 0); }
 		public static int GetInt(string k, int d) { object o; return v.TryGetValue(k, out o) && o is int ? (int)o : d; }
-		public static float GetFloat(string k) { return GetFloat(k, 0); }
 		public static float GetFloat(string k, float d) { object o; return v.TryGetValue(k, out o) && o is float ? (float)o : d; }
 		public static string GetString(string k) { return GetString(k, ""); }
 		public static string GetString(string k, string d) { object o; return v.TryGetValue(k, out o) && o is string ? (string)o : d; }

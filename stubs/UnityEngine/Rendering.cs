@@ -12,7 +12,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		// The renderer whose .material this is (Unity makes one per renderer on first read).
-		public Renderer owner;
+		internal Renderer owner;
 
 		public Material(Shader shader) { this.shader = shader; }
 	}

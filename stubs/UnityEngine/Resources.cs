@@ -9,26 +9,20 @@ namespace UnityEngine
 		public string text;
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public class Sprite : Object { }
 
 	public static class Resources
 	{
-		public static string folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+		static string folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		// a text or image file, else a prefab the host registered, else a blank GameObject named after the path;
-		// a missing text, image or sprite is null, other missing assets (sounds, materials) are blank ones
+		// a missing text or image is null, other missing assets (sounds) are blank ones
 		public static Object Load(string path, Type t)
 		{
 			Object o;
@@ -37,7 +31,7 @@ namespace UnityEngine
 			string file = Path.Combine(folder, path);
 			string name = Path.GetFileName(path);
 			if (t == typeof(TextAsset) || t == typeof(Object))
-				foreach (string ext in new[] { ".json", ".txt", ".bytes", ".xml", ".csv" })
+				foreach (string ext in new[] { ".json", ".txt" })
 					if (File.Exists(file + ext))
 					{
 						o = new TextAsset { name = name, text = File.ReadAllText(file + ext) };
@@ -47,11 +41,10 @@ namespace UnityEngine
 				foreach (string ext in new[] { ".png", ".jpg" })
 					if (File.Exists(file + ext))
 					{
-						o = png(File.ReadAllBytes(file + ext));
-						o.name = name;
+						o = new Texture2D { name = name };
 						break;
 					}
-			if (o == null && (t == typeof(TextAsset) || typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite))) return null;
+			if (o == null && (t == typeof(TextAsset) || typeof(Texture).IsAssignableFrom(t))) return null;
 			if (o == null && (t == typeof(Object) || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
 			{
 				GameObject g;
@@ -61,7 +54,11 @@ namespace UnityEngine
 					if (Engine.prefabBuilders.TryGetValue(path, out b))
 					{
 						g = null;
-						Engine.build(() => { g = b(); g.transform.root.gameObject.asset = true; });
+						Engine.build(() =>
+						{
+							g = b();
+							g.transform.root.gameObject.asset = true;
+						});
 					}
 					else g = new GameObject(name) { asset = true };
 					Engine.assets[path] = g;
@@ -73,12 +70,6 @@ namespace UnityEngine
 				try { o = (Object)Activator.CreateInstance(t, true); o.name = name; } catch (MissingMethodException) { }
 			if (o != null && !(o is GameObject) && !(o is Component)) Engine.assets[key] = o;
 			return o;
-		}
-		static Texture2D png(byte[] b)
-		{
-			// the size from a PNG header; other images keep 0
-			bool p = b.Length > 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
-			return new Texture2D(p ? b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19] : 0, p ? b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23] : 0);
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
 	}

@@ -24,12 +24,16 @@ namespace UnityEngine
 			get { return par == null ? lr : par.rotation * lr; }
 			set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
-		public Vector3 TransformPoint(Vector3 p) { p = lp + lr * Vector3.Scale(ls, p); return par == null ? p : par.TransformPoint(p); }
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			p = lp + lr * Vector3.Scale(ls, p);
+			return par == null ? p : par.TransformPoint(p);
+		}
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (par != null) p = par.InverseTransformPoint(p);
@@ -40,7 +44,11 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public void LookAt(Transform t) { LookAt(t.position); }
-		public void LookAt(Vector3 p) { Vector3 d = p - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
+		public void LookAt(Vector3 p)
+		{
+			Vector3 d = p - position;
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
+		}
 
 		public Transform parent { get { return par; } }
 		public void SetParent(Transform p) { SetParent(p, true); }
@@ -61,7 +69,15 @@ namespace UnityEngine
 			}
 			if (was != go.activeInHierarchy) Engine.activeChanged(go, !was);
 		}
-		public Transform root { get { Transform t = this; while (t.par != null) t = t.par; return t; } }
+		public Transform root
+		{
+			get
+			{
+				Transform t = this;
+				while (t.par != null) t = t.par;
+				return t;
+			}
+		}
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int i) { return kids[i]; }
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
@@ -88,24 +104,22 @@ namespace UnityEngine
 		internal virtual void copyFrom(Transform o) { lp = o.lp; lr = o.lr; ls = o.ls; }
 	}
 
-	// anchors stay at the parent's centre (no caller moves them): anchoredPosition is the pivot's place from there
+	// anchors and pivot stay at the centre (no caller moves them), so anchoredPosition is the local position
 	public sealed class RectTransform : Transform
 	{
-		internal Vector2 pv = new Vector2(0.5f, 0.5f), sd = new Vector2(100, 100);
+		internal Vector2 sd = new Vector2(100, 100);
 
-		Vector2 anchorRef { get { RectTransform p = par as RectTransform; if (p == null) return Vector2.zero; Rect r = p.rect; return new Vector2(r.x + r.width / 2, r.y + r.height / 2); } }
 		public Vector2 anchoredPosition
 		{
-			get { return (Vector2)lp - anchorRef; }
-			set { Vector2 v = value + anchorRef; lp = new Vector3(v.x, v.y, lp.z); }
+			get { return lp; }
+			set { lp = new Vector3(value.x, value.y, lp.z); }
 		}
-		public Vector2 pivot { get { return pv; } set { pv = value; } }
 		public Vector2 sizeDelta { get { return sd; } set { sd = value; } }
-		public Rect rect { get { return new Rect(-pv.x * sd.x, -pv.y * sd.y, sd.x, sd.y); } }
+		public Rect rect { get { return new Rect(-sd.x / 2, -sd.y / 2, sd.x, sd.y); } }
 		internal override void copyFrom(Transform o)
 		{
 			base.copyFrom(o);
-			pv = ((RectTransform)o).pv; sd = ((RectTransform)o).sd;
+			sd = ((RectTransform)o).sd;
 		}
 	}
 }

@@ -12,7 +12,12 @@ namespace UnityEngine.UI
 		static Material defaultMaterial;
 		public Material material
 		{
-			get { return m_Material != null ? m_Material : defaultMaterial != null ? defaultMaterial : (defaultMaterial = new Material(Shader.Find("UI/Default"))); }
+			get
+			{
+				if (m_Material != null) return m_Material;
+				if (defaultMaterial == null) defaultMaterial = new Material(Shader.Find("UI/Default"));
+				return defaultMaterial;
+			}
 			set { m_Material = value; }
 		}
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }

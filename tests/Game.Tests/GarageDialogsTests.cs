@@ -3,48 +3,38 @@ using EngineHost;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GarageTests;
+using static TestGame;
 using M = MsgFacade.MsgType;
 
 /// <summary>
-/// The garage's dialogs on the host's Garage scene, from level choice to the tips.
+/// The garage's dialogs on the host's Garage scene, from the settings and level choice to the tips.
 /// </summary>
 public class GarageDialogsTests
 {
-	const float salt = -928746f;
-
-	// The garage after the guide, with the main menu's Start tapped.
-	static GarageUI garage()
-	{
-		TestGame.boot();
-		LocalDB.hasForceGuide = false;
-		GarageUI g = Object.FindObjectOfType<GarageUI>();
-		g.mainMenu.onStart();
-		return g;
-	}
-
-	static GameObject btn(string name)
-	{
-		return new GameObject(name);
-	}
-
-	static string text(Component root, string path)
-	{
-		return root.transform.Find(path).GetComponent<Text>().text;
-	}
-
-	static bool on(Component root, string path = null)
-	{
-		return (path == null ? root.transform : root.transform.Find(path)).gameObject.activeSelf;
-	}
-
-	static UIMatchListItem item(UISelectMatch sm, int i)
-	{
-		return sm.uiMatchItemRoot.GetChild(i).GetComponent<UIMatchListItem>();
-	}
-
 	static bool raceNowOn(UISelectMatch sm)
 	{
 		return sm.transform.Find("Panel/Btn-RaceNow").GetComponent<Button>().interactable;
+	}
+
+	[Fact]
+	public void settingsAreKeptAndSetTheMusic()
+	{
+		GarageUI g = garage();
+		SettingDlg d = g.settingDlg;
+		MsgFacade.sendMsg(M.ShowSettingDlg);
+		Assert.True(d.musicSlider.value == 1f && d.shockToggle.isOn && d.highQualityToggle.isOn && !d.mediumQualityToggle.isOn);
+		d.musicSlider.value = 0.25f;
+		d.shockToggle.isOn = false;
+		d.mediumQualityToggle.isOn = true;
+		Assert.Equal(0.25f, AudioPlayer.instance.GetComponent<AudioSource>().volume);
+		d.onClick(button("Btn-Close"));
+		Assert.False(on(d));
+
+		// Read back as a new start reads them.
+		LocalDB.init();
+		MsgFacade.sendMsg(M.ShowSettingDlg);
+		Assert.True(d.musicSlider.value == 0.25f && !d.shockToggle.isOn && d.mediumQualityToggle.isOn && !d.highQualityToggle.isOn);
 	}
 
 	[Fact]
@@ -67,13 +57,11 @@ public class GarageDialogsTests
 		LocalDB.updateDiamond(29);
 		lv.onUnlock();
 		Assert.True(on(g.shopDlg) && !LocalDB.isBigLevelUnlocked(1));
-		Assert.Equal(29f, LocalDB.diamond - salt);
-
-		XGameConfigs.instance.matchLevels[1].unlockPrice = new XGameConfigs.CarPrice { priceType = XGameConfigs.PriceType.Gold, price = 1000 };
-		LocalDB.updateGold(1000);
+		Assert.Equal(29f, gems());
+		LocalDB.updateDiamond(1);
 		lv.onUnlock();
 		Assert.True(LocalDB.isBigLevelUnlocked(1) && LocalDB.isBigLevelForceUnlocked(1));
-		Assert.Equal(0f, LocalDB.gold - salt);
+		Assert.Equal(0f, gems());
 		Assert.False(lv.unlockedBigLevel.activeSelf || on(desert, "UnlockStar"));
 
 		// The highest open level is New; a lower one until all its stars are won.
@@ -128,10 +116,7 @@ public class GarageDialogsTests
 	public void loadingScreenListsTheRacersAndOnlyATapAfterTheLoadStartsTheRace()
 	{
 		GarageUI g = garage();
-		MsgFacade.sendMsg(M.ShowSelectLevel);
-		g.selectLevel.onClickLevelBtn(0);
-		item(g.selectMatch, 2).toggle.isOn = true;
-		g.selectMatch.onRaceNow();
+		choose(g, 0, 2).onRaceNow();
 		UILoading ld = Object.FindObjectOfType<UILoading>();
 		Assert.Equal("CITY Bridge Beetle", ld.levelTxt.text + " " + ld.sceneTxt.text + " " + text(ld.playerList[0], "Car"));
 		Assert.StartsWith("Tips: ", ld.tipsTxt.text);
@@ -168,17 +153,17 @@ public class GarageDialogsTests
 		Assert.Equal("Complete 3 daily tasks 1/3", count.describTxt.text + " " + count.progressTxt.text);
 		Assert.False(count.getRewardBtn.GetComponent<Button>().interactable);
 		Assert.True(races.progressTxt.text == "3/3" && races.getRewardBtn.GetComponent<Button>().interactable);
-		Assert.Equal("360", races.gold.Find("Text").GetComponent<Text>().text);
+		Assert.Equal("360", text(races.gold, "Text"));
 		races.onGetReward();
-		Assert.Equal(360f, LocalDB.gold - salt);
+		Assert.Equal(360f, gold());
 		Assert.True(races.gettedObj.activeSelf && !races.getRewardBtn.activeSelf);
 
 		d.achieveBtn.isOn = true;
 		Assert.True(on(d.achievePanel) && !on(d.taskPanel));
 		MissionItem wins = d.achievePanel.GetChild(1).GetComponent<MissionItem>();
-		Assert.Equal("1500", wins.gold.Find("Text").GetComponent<Text>().text);
+		Assert.Equal("1500", text(wins.gold, "Text"));
 		wins.onGetReward();
-		Assert.Equal(1860f, LocalDB.gold - salt);
+		Assert.Equal(1860f, gold());
 	}
 
 	[Fact]
@@ -191,7 +176,7 @@ public class GarageDialogsTests
 		MsgFacade.sendMsg(M.ShowLoginRewardDlg);
 		Assert.True(on(d, "Btn-Reward") && !on(d, "Btn-Continue") && on(d, "Day/Day 2/Get") && !on(d, "Day/Day 3/Get"));
 		Assert.True(on(d, "Day/Day 3/Reward1") && !on(d, "Day/Day 3/Reward2"));
-		d.commonClick(btn("Btn-Reward"));
+		d.commonClick(button("Btn-Reward"));
 		Assert.False(on(d) || LocalDB.hasLoginReward);
 		Assert.True(LocalDB.isCarUnlocked(1) && LocalDB.loginRewardCar(2));
 
@@ -201,15 +186,15 @@ public class GarageDialogsTests
 		MsgFacade.sendMsg(M.ShowLoginRewardDlg);
 		Assert.True(on(d, "Day/Day 3/Get") && on(d, "Day/Day 3/Reward1"));
 		Assert.True(on(d, "Day/Day 7/Reward2") && !on(d, "Day/Day 7/Reward1"));
-		d.commonClick(btn("Btn-Reward"));
-		Assert.Equal(2000f, LocalDB.gold - salt);
+		d.commonClick(button("Btn-Reward"));
+		Assert.Equal(2000f, gold());
 
 		// Day 3 of the next week: the car is owned, so its 30 gems.
 		LocalDB.loginDay = 3;
 		LocalDB.updateLoginReward(true);
 		MsgFacade.sendMsg(M.ShowLoginRewardDlg);
-		d.commonClick(btn("Btn-Reward"));
-		Assert.Equal(30f, LocalDB.diamond - salt);
+		d.commonClick(button("Btn-Reward"));
+		Assert.Equal(30f, gems());
 		Assert.False(LocalDB.loginRewardCar(2));
 		MsgFacade.sendMsg(M.ShowLoginRewardDlg);
 		Assert.True(on(d, "Btn-Continue") && !on(d, "Btn-Reward"));
@@ -236,12 +221,12 @@ public class GarageDialogsTests
 		Assert.Equal("Zed 01:00:00", text(first, "Name") + " " + text(first, "Time"));
 		Assert.Equal("Player2 00:00:00", text(r.panel.GetChild(1), "Name") + " " + text(r.panel.GetChild(1), "Time"));
 
-		r.commonClick(btn("Change"));
+		r.commonClick(button("Change"));
 		Assert.False(on(r) || on(g.changeNameDlg));
 		Assert.True(on(g.shopDlg) && g.shopDlg.vipTg.isOn);
 		LocalDB.updateVipLevel(0);
 		MsgFacade.sendMsg(M.ShowRankDlg);
-		r.commonClick(btn("Change"));
+		r.commonClick(button("Change"));
 		Assert.True(on(g.changeNameDlg));
 	}
 
@@ -254,28 +239,28 @@ public class GarageDialogsTests
 		LocalDB.updateSubLevelStar(1, 1, 1);
 		LocalDB.updateCarUnlocked(2, true);
 		XGlobal.instance.updateAchieve(XGameConfigs.MissionType.Rank1st, 3);
-		g.onClick(btn("BtnDriver"));
+		g.onClick(button("BtnDriver"));
 		Assert.Equal("2/7 4/21 2/3 1/6", d.careerTxt.text + " " + d.starTxt.text + " " + d.carTxt.text + " " + d.achieveTxt.text);
 		Assert.Equal(XGlobal.XReadOnly.DEFAULT_PLAYER_NAME, d.driverTxt.text);
 
 		d.inputTxt.text = "Speedy";
-		d.commonClick(btn("Btn-ChangeName"));
+		d.commonClick(button("Btn-ChangeName"));
 		Assert.True(g.shopDlg.vipTg.isOn);
 		Assert.Equal(XGlobal.XReadOnly.DEFAULT_PLAYER_NAME, LocalDB.getDriverName());
 		LocalDB.updateVipLevel(0);
 		d.inputTxt.text = "  Speedy ";
-		d.commonClick(btn("Btn-ChangeName"));
+		d.commonClick(button("Btn-ChangeName"));
 		Assert.Equal("Speedy Speedy ", d.driverTxt.text + " " + LocalDB.getDriverName() + " " + d.inputTxt.text);
 
 		ChangeNameDlg c = g.changeNameDlg;
 		MsgFacade.sendMsg(M.ShowChangeNameDlg);
 		c.inputTxt.text = " ";
-		c.commonClick(btn("Submit"));
+		c.commonClick(button("Submit"));
 		Assert.True(on(c));
 		c.inputTxt.text = "Ace";
-		c.commonClick(btn("Submit"));
+		c.commonClick(button("Submit"));
 		Assert.False(on(c));
-		d.commonClick(btn("Btn-Rank"));
+		d.commonClick(button("Btn-Rank"));
 		Assert.Equal("Ace", text(g.rankDlg, "BG/Player/Name"));
 	}
 
@@ -283,66 +268,57 @@ public class GarageDialogsTests
 	public void cdKeyNoticeAndCarSaleDialogs()
 	{
 		GarageUI g = garage();
-		System.Action<string> old = Host.log;
-		List<string> log = new List<string>();
-		Host.log = l => log.Add(l);
-		try
-		{
-			g.onClick(btn("BtnCDKey"));
-			CDKeyDlg cd = g.cdKeyDlg;
-			Button confirm = btn("Confirm").AddComponent<Button>();
-			cd.inputTxt.text = "AB-12";
-			cd.commonClick(confirm.gameObject);
-			Assert.True(confirm.interactable);
-			cd.inputTxt.text = "AB12";
-			cd.commonClick(confirm.gameObject);
-			Assert.False(confirm.interactable);
-			cd.commonClick(btn("FaceBook"));
-			Assert.Contains(log, s => s.Contains("facebook.com"));
-			cd.commonClick(btn("Btn-Close"));
-			Assert.False(on(cd));
+		List<string> log = logged();
+		g.onClick(button("BtnCDKey"));
+		CDKeyDlg cd = g.cdKeyDlg;
+		Button confirm = button("Confirm").AddComponent<Button>();
+		cd.inputTxt.text = "AB-12";
+		cd.commonClick(confirm.gameObject);
+		Assert.True(confirm.interactable);
+		cd.inputTxt.text = "AB12";
+		cd.commonClick(confirm.gameObject);
+		Assert.False(confirm.interactable);
+		cd.commonClick(button("FaceBook"));
+		Assert.Contains(log, s => s.Contains("facebook.com"));
+		cd.commonClick(button("Btn-Close"));
+		Assert.False(on(cd));
 
-			XGlobal.hasNotice = true;
-			MsgFacade.sendMsg(M.ShowNoticeDlg, null);
-			Assert.True(g.noticeDlg.noticeTxt.text == "No Message" && !XGlobal.hasNotice);
-			g.noticeDlg.commonClick(btn("Close"));
-			Assert.False(on(g.noticeDlg));
+		XGlobal.hasNotice = true;
+		MsgFacade.sendMsg(M.ShowNoticeDlg, null);
+		Assert.True(g.noticeDlg.noticeTxt.text == "No Message" && !XGlobal.hasNotice);
+		g.noticeDlg.commonClick(button("Close"));
+		Assert.False(on(g.noticeDlg));
 
-			// The level's sale car for gold: short, the shop; enough, the car.
-			CarSaleDlg s = g.carSaleDlg;
-			MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
-			Assert.Equal("5000", text(s.onlyCarPanel, "PriceAfter"));
-			Assert.True(on(s.onlyCarPanel, "IconGold") && !on(s.onlyCarPanel, "IconDiamond"));
-			LocalDB.updateGold(4999);
-			s.commonClick(btn("OnlyCar"));
-			Assert.True(on(g.shopDlg) && !LocalDB.isCarUnlocked(1));
-			LocalDB.updateGold(1);
-			s.commonClick(btn("OnlyCar"));
-			Assert.True(LocalDB.isCarUnlocked(1) && !on(s));
-			Assert.Equal(0f, LocalDB.gold - salt);
+		// The level's sale car for gold: short, the shop; enough, the car.
+		CarSaleDlg s = g.carSaleDlg;
+		MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
+		Assert.Equal("5000", text(s.onlyCarPanel, "PriceAfter"));
+		Assert.True(on(s.onlyCarPanel, "IconGold") && !on(s.onlyCarPanel, "IconDiamond"));
+		LocalDB.updateGold(4999);
+		s.commonClick(button("OnlyCar"));
+		Assert.True(on(g.shopDlg) && !LocalDB.isCarUnlocked(1));
+		LocalDB.updateGold(1);
+		s.commonClick(button("OnlyCar"));
+		Assert.True(LocalDB.isCarUnlocked(1) && !on(s));
+		Assert.Equal(0f, gold());
 
-			// After a test drive a VIP pays 90%, then 80% of that.
-			LocalDB.updateCarUnlocked(1, false);
-			LocalDB.updateVipLevel(0);
-			XGlobal.instance.curCfgMatch = XGameConfigs.instance.matchLevels[0].matches[4];
-			MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.TestDrive);
-			Assert.True(on(s.testDrivePanel) && !on(s.onlyCarPanel));
-			Assert.Equal("4500 3600", text(s.testDrivePanel, "PriceBefore") + " " + text(s.testDrivePanel, "PriceAfter"));
-			LocalDB.updateGold(3600);
-			s.commonClick(btn("TestCar"));
-			Assert.True(LocalDB.isCarUnlocked(1) && LocalDB.gold == salt);
+		// After a test drive a VIP pays 90%, then 80% of that.
+		LocalDB.updateCarUnlocked(1, false);
+		LocalDB.updateVipLevel(0);
+		XGlobal.instance.curCfgMatch = XGameConfigs.instance.matchLevels[0].matches[4];
+		MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.TestDrive);
+		Assert.True(on(s.testDrivePanel) && !on(s.onlyCarPanel));
+		Assert.Equal("4500 3600", text(s.testDrivePanel, "PriceBefore") + " " + text(s.testDrivePanel, "PriceAfter"));
+		LocalDB.updateGold(3600);
+		s.commonClick(button("TestCar"));
+		Assert.True(LocalDB.isCarUnlocked(1) && gold() == 0f);
 
-			// The level's car by billing, unpaid here.
-			MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.LastLevel);
-			s.commonClick(btn("LevelCar"));
-			Assert.False(on(s));
-			Host.step(0.3f);
-			Assert.Contains(log, l => l.Contains("item 15: not paid"));
-		}
-		finally
-		{
-			Host.log = old;
-		}
+		// The level's car by billing, unpaid here.
+		MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.LastLevel);
+		s.commonClick(button("LevelCar"));
+		Assert.False(on(s));
+		Host.step(0.3f);
+		Assert.Contains(log, l => l.Contains("item 15: not paid"));
 	}
 
 	[Fact]

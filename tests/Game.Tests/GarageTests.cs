@@ -2,21 +2,22 @@ using System.Collections.Generic;
 using EngineHost;
 using UnityEngine;
 using Xunit;
+using static TestGame;
+using M = MsgFacade.MsgType;
 
 /// <summary>
-/// The garage's jobs through GarageUI, as the booted game joins them, and MsgFacade's rules.
+/// The boot, the main menu and the back key, GarageUI's messages, as the booted game joins them, and
+/// MsgFacade's rules.
 /// </summary>
 public class GarageTests
 {
-	const float salt = -928746f;
-
 	internal class Probe : MsgMediator
 	{
-		public List<MsgFacade.MsgType> got = new List<MsgFacade.MsgType>();
+		public List<M> got = new List<M>();
 		public List<object> bodies = new List<object>();
 		public System.Action then;
 
-		public void handleMsg(MsgFacade.MsgType msgId, object body, System.Action action)
+		public void handleMsg(M msgId, object body, System.Action action)
 		{
 			got.Add(msgId);
 			bodies.Add(body);
@@ -29,29 +30,44 @@ public class GarageTests
 	{
 		public int count;
 
-		public void handleMsg(MsgFacade.MsgType msgId, object body, System.Action action)
+		public void handleMsg(M msgId, object body, System.Action action)
 		{
 			count++;
 		}
 	}
 
-	internal static GarageUI garage(bool guideDone = true)
+	// The booted garage past the guide, with the main menu's Start tapped unless told not to.
+	internal static GarageUI garage(bool start = true)
 	{
 		TestGame.boot();
-		LocalDB.hasForceGuide = !guideDone;
-		return Object.FindObjectOfType<GarageUI>();
+		LocalDB.hasForceGuide = false;
+		GarageUI g = Object.FindObjectOfType<GarageUI>();
+		if (start)
+			g.mainMenu.onStart();
+		return g;
 	}
 
-	internal static GameObject button(string name)
+	internal static UIMatchListItem item(UISelectMatch sm, int i)
 	{
-		return new GameObject(name);
+		return sm.uiMatchItemRoot.GetChild(i).GetComponent<UIMatchListItem>();
+	}
+
+	// Select level, a level, then one of its matches, as a person taps them.
+	internal static UISelectMatch choose(GarageUI g, int level, int match)
+	{
+		MsgFacade.sendMsg(M.ShowSelectLevel);
+		g.selectLevel.onClickLevelBtn(level);
+		Host.frame(); // a list shown before goes at the frame's end
+		item(g.selectMatch, match).toggle.isOn = true;
+		return g.selectMatch;
 	}
 
 	[Fact]
-	public void startGoesToTheGuideRaceThenBackToTheGarage()
+	public void aNewPlayersStartGoesToTheGuideRaceThenBackToTheGarage()
 	{
-		GarageUI g = garage(false);
-		Assert.True(g.mainMenu.gameObject.activeSelf);
+		TestGame.boot();
+		GarageUI g = Object.FindObjectOfType<GarageUI>();
+		Assert.True(LocalDB.hasForceGuide && g.mainMenu.gameObject.activeSelf);
 		Assert.False(g.garage.activeSelf);
 		g.mainMenu.onStart();
 		Host.step(0.5f);
@@ -59,10 +75,9 @@ public class GarageTests
 		Assert.Same(XGlobal.instance.guideMatch, XGlobal.instance.curCfgMatch);
 
 		// The guide race's rating leads back to the garage once and for all.
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowRatingDlg);
-		RatingDlg rating = Object.FindObjectOfType<RatingDlg>();
-		rating.onClick(button("BtnNext"));
-		rating.onClick(button("BtnNext"));
+		MsgFacade.sendMsg(M.ShowRatingDlg);
+		GameUI.instance.ratingDlg.onClick(button("BtnNext"));
+		GameUI.instance.ratingDlg.onClick(button("BtnNext"));
 		Host.step(0.5f);
 		Assert.False(LocalDB.hasForceGuide);
 		Assert.Equal("Garage", Application.loadedLevelName);
@@ -72,50 +87,74 @@ public class GarageTests
 	}
 
 	[Fact]
+	public void bootSaltsPricesPicksTheDaysTasksAndTheMenuWaitsForTheExtraData()
+	{
+		GarageUI g = garage(false);
+		Assert.Equal(5000f + salt, XGameConfigs.instance.cars[1].unlockPrice.price);
+		Assert.Equal(300f + salt, XGameConfigs.instance.cars[1].upgradePrices[0].topSpeed);
+		// Tasks 0 and 1, then two others of the six.
+		int[] t = XGlobal.instance.taskIdxes;
+		Assert.Equal(new[] { 0, 1 }, new[] { t[0], t[1] });
+		Assert.InRange(t[2], 2, 5);
+		Assert.InRange(t[3], 2, 5);
+		Assert.NotEqual(t[2], t[3]);
+		Assert.Equal(string.Join(",", t), LocalDB.getDayTaskIdx());
+
+		// Until the extra data is got, the menu shows the wait mask and Start does nothing.
+		Assert.False(g.waitMask.activeSelf);
+		LocalDB.extraDataGetted = false;
+		g.mainMenu.show();
+		Assert.True(g.waitMask.activeSelf);
+		g.mainMenu.onStart();
+		Assert.True(g.mainMenu.gameObject.activeSelf);
+		Assert.False(g.garage.activeSelf);
+		typeof(XGlobal).GetMethod("parseExtraData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(XGlobal.instance, null);
+		Assert.False(g.waitMask.activeSelf);
+		g.mainMenu.onStart();
+		Assert.True(g.garage.activeSelf);
+
+		// A second start on the same day keeps the day's tasks.
+		string kept = "0,1," + t[3] + "," + t[2];
+		LocalDB.setDayTaskIdx(kept);
+		TestGame.boot(true);
+		Assert.Equal(kept, string.Join(",", XGlobal.instance.taskIdxes));
+	}
+
+	[Fact]
 	public void startGoesToTheGarageAndBackLeavesOnlyFromTheMenu()
 	{
-		GarageUI g = garage();
-		List<string> log = new List<string>();
-		System.Action<string> old = Host.log;
-		Host.log = s => log.Add(s);
-		try
-		{
-			Host.pressKey(KeyCode.Escape);
-			Host.frame();
-			Assert.Contains(log, s => s.Contains("exit"));
-			log.Clear();
-			LocalDB.updateGold(1200);
-			g.mainMenu.onStart();
-			Assert.True(g.garage.activeSelf);
-			Assert.False(g.mainMenu.gameObject.activeSelf);
-			Assert.Equal("1200", g.moneyPanel.Find("BG-diamond/Lab-Money").GetComponent<UnityEngine.UI.Text>().text);
-			Host.pressKey(KeyCode.Escape);
-			Host.frame();
-			Assert.DoesNotContain(log, s => s.Contains("exit"));
-		}
-		finally
-		{
-			Host.log = old;
-		}
+		GarageUI g = garage(false);
+		List<string> log = logged();
+		Host.pressKey(KeyCode.Escape);
+		Host.frame();
+		Assert.Contains(log, s => s.Contains("exit"));
+		log.Clear();
+		LocalDB.updateGold(1200);
+		g.mainMenu.onStart();
+		Assert.True(g.garage.activeSelf);
+		Assert.False(g.mainMenu.gameObject.activeSelf);
+		Assert.Equal("1200", text(g.moneyPanel, "BG-diamond/Lab-Money"));
+		Host.pressKey(KeyCode.Escape);
+		Host.frame();
+		Assert.DoesNotContain(log, s => s.Contains("exit"));
 	}
 
 	[Fact]
 	public void eachDialogOpensByItsMessageAndCloses()
 	{
 		GarageUI g = garage();
-		g.mainMenu.onStart();
-		var opens = new (MsgFacade.MsgType msg, object body, BaseUI dlg)[] {
-			(MsgFacade.MsgType.ShowSelectLevel, null, g.selectLevel),
-			(MsgFacade.MsgType.ShowShopDlg, ShopDlg.ShopTabState.Vip, g.shopDlg),
-			(MsgFacade.MsgType.ShowFreeCoinDlg, null, g.freeCoinDlg),
-			(MsgFacade.MsgType.ShowMissionDlg, null, g.missionDlg),
-			(MsgFacade.MsgType.ShowSettingDlg, null, g.settingDlg),
-			(MsgFacade.MsgType.ShowRankDlg, null, g.rankDlg),
-			(MsgFacade.MsgType.ShowChangeNameDlg, null, g.changeNameDlg),
-			(MsgFacade.MsgType.ShowLoginRewardDlg, null, g.loginRewardDlg),
-			(MsgFacade.MsgType.ShowNoticeDlg, "Race day!", g.noticeDlg),
-			(MsgFacade.MsgType.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch, g.carSaleDlg),
-			(MsgFacade.MsgType.ShowMaintainTimerDlg, null, g.maintainTimerDlg) };
+		var opens = new (M msg, object body, BaseUI dlg)[] {
+			(M.ShowSelectLevel, null, g.selectLevel),
+			(M.ShowShopDlg, ShopDlg.ShopTabState.Vip, g.shopDlg),
+			(M.ShowFreeCoinDlg, null, g.freeCoinDlg),
+			(M.ShowMissionDlg, null, g.missionDlg),
+			(M.ShowSettingDlg, null, g.settingDlg),
+			(M.ShowRankDlg, null, g.rankDlg),
+			(M.ShowChangeNameDlg, null, g.changeNameDlg),
+			(M.ShowLoginRewardDlg, null, g.loginRewardDlg),
+			(M.ShowNoticeDlg, "Race day!", g.noticeDlg),
+			(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch, g.carSaleDlg),
+			(M.ShowMaintainTimerDlg, null, g.maintainTimerDlg) };
 		foreach (var o in opens)
 		{
 			MsgFacade.sendMsg(o.msg, o.body);
@@ -125,85 +164,16 @@ public class GarageTests
 		Assert.Equal("Race day!", g.noticeDlg.noticeTxt.text);
 		Assert.True(g.carSaleDlg.onlyCarPanel.gameObject.activeSelf);
 
-		MsgFacade.MsgType[] hides = { MsgFacade.MsgType.HideFreeCoinDlg, MsgFacade.MsgType.HideRankDlg, MsgFacade.MsgType.HideLoginRewardDlg,
-			MsgFacade.MsgType.HideMaintainTimerDlg, MsgFacade.MsgType.ShowGarage };
-		foreach (MsgFacade.MsgType m in hides)
+		foreach (M m in new[] { M.HideFreeCoinDlg, M.HideRankDlg, M.HideLoginRewardDlg, M.HideMaintainTimerDlg, M.ShowGarage })
 			MsgFacade.sendMsg(m);
 		Host.step(0.2f);
 		foreach (BaseUI d in new BaseUI[] { g.freeCoinDlg, g.rankDlg, g.loginRewardDlg, g.maintainTimerDlg, g.carSaleDlg })
 			Assert.False(d.gameObject.activeSelf, d.name);
 
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowWaitMask);
+		MsgFacade.sendMsg(M.ShowWaitMask);
 		Assert.True(g.waitMask.activeSelf);
-		MsgFacade.sendMsg(MsgFacade.MsgType.HideWaitMask);
+		MsgFacade.sendMsg(M.HideWaitMask);
 		Assert.False(g.waitMask.activeSelf);
-	}
-
-	[Fact]
-	public void raceNowLoadsTheSelectedMatchWithItsCar()
-	{
-		GarageUI g = garage();
-		g.mainMenu.onStart();
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowSelectLevel);
-		g.selectLevel.onClickLevelBtn(0);
-		Host.frame();
-		Assert.True(g.selectMatch.gameObject.activeSelf);
-		XGameConfigs.Match testDrive = XGameConfigs.instance.matchLevels[0].matches[4];
-		g.selectMatch.uiMatchItemRoot.GetChild(4).GetComponent<UIMatchListItem>().toggle.isOn = true;
-		g.selectMatch.onRaceNow();
-		Host.step(0.5f);
-		Assert.Equal(testDrive.scene, Application.loadedLevelName);
-		Assert.Same(testDrive, XGlobal.instance.curCfgMatch);
-		Assert.Equal(testDrive.needCarIdx, LocalDB.curCarIdx);
-	}
-
-	[Fact]
-	public void billingFailsUnpaidAndGrantsGemsWhenPaid()
-	{
-		GarageUI g = garage();
-		g.mainMenu.onStart();
-		Probe p = new Probe();
-		MsgFacade.registorMediator(p);
-		try
-		{
-			MsgFacade.sendMsg(MsgFacade.MsgType.ShowShopDlg, ShopDlg.ShopTabState.Diamond);
-			g.shopDlg.commonClick(button("Box 2"));
-			Assert.Contains(MsgFacade.MsgType.PayFailed, p.got);
-			Assert.Equal(1, p.bodies[p.got.IndexOf(MsgFacade.MsgType.PayFailed)]);
-			Assert.Equal(0f, LocalDB.diamond - salt);
-
-			RiseSdk.paid = true;
-			g.shopDlg.commonClick(button("Box 2"));
-			Assert.Contains(MsgFacade.MsgType.PaySuccess, p.got);
-			Assert.Equal(40f, LocalDB.diamond - salt);
-			Assert.True(LocalDB.hasFreeAd);
-			Assert.Equal("40", g.moneyPanel.Find("BG-diamond/Lab-Diamond").GetComponent<UnityEngine.UI.Text>().text);
-		}
-		finally
-		{
-			RiseSdk.paid = false;
-			MsgFacade.removeMediator(p);
-		}
-	}
-
-	[Fact]
-	public void shopBoxesAndLevelUnlockTakeTheSaltOff()
-	{
-		GarageUI g = garage();
-		g.mainMenu.onStart();
-		LocalDB.updateDiamond(60);
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowShopDlg);
-		g.shopDlg.commonClick(button("Box 1"));
-		g.shopDlg.commonClick(button("Box 5"));
-		Assert.Equal(5f, LocalDB.diamond - salt);
-		Assert.Equal(27500f, LocalDB.gold - salt);
-
-		LocalDB.updateDiamond(25);
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowSelectLevel);
-		g.selectLevel.onClickLevelBtn(1);
-		g.selectLevel.onUnlock();
-		Assert.True(LocalDB.isBigLevelUnlocked(1));
-		Assert.Equal(0f, LocalDB.diamond - salt);
 	}
 
 	[Fact]
@@ -220,15 +190,15 @@ public class GarageTests
 		Gone gone = new GameObject("Gone").AddComponent<Gone>();
 		MsgFacade.registorMediator(gone);
 		Object.DestroyImmediate(gone.gameObject);
-		MsgFacade.sendMsg(MsgFacade.MsgType.GetFreeTailSuccess, 7);
-		MsgFacade.sendMsg(MsgFacade.MsgType.GetFreeWheelSuccess);
+		MsgFacade.sendMsg(M.GetFreeTailSuccess, 7);
+		MsgFacade.sendMsg(M.GetFreeWheelSuccess);
 		MsgFacade.removeMediator(a);
 		MsgFacade.removeMediator(b);
-		MsgFacade.sendMsg(MsgFacade.MsgType.GetFreeTailSuccess);
-		Assert.Equal(new[] { MsgFacade.MsgType.GetFreeTailSuccess, MsgFacade.MsgType.GetFreeWheelSuccess }, a.got);
+		MsgFacade.sendMsg(M.GetFreeTailSuccess);
+		Assert.Equal(new[] { M.GetFreeTailSuccess, M.GetFreeWheelSuccess }, a.got);
 		Assert.Equal(a.got, b.got);
 		Assert.Equal(7, b.bodies[0]);
-		Assert.Equal(new[] { MsgFacade.MsgType.GetFreeTailSuccess }, leaver.got);
+		Assert.Equal(new[] { M.GetFreeTailSuccess }, leaver.got);
 		Assert.Equal(0, gone.count);
 	}
 }

@@ -3,6 +3,8 @@ using EngineHost;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
+using M = MsgFacade.MsgType;
 
 /// <summary>
 /// Maintenance, car upgrade, the shops, and the payment and reward-ad results, through the race's
@@ -10,51 +12,17 @@ using Xunit;
 /// </summary>
 public class MoneyTests
 {
-	const float salt = -928746f;
-
-	static float gold()
-	{
-		return LocalDB.gold - salt;
-	}
-
-	static float gems()
-	{
-		return LocalDB.diamond - salt;
-	}
-
-	static string text(Transform t, string path)
-	{
-		return t.Find(path).GetComponent<Text>().text;
-	}
-
 	// A level-1 race with this car whose rating's Next leads on to the maintenance dialog.
 	static MaintainDlg raceToMaintenance(int car)
 	{
 		RaceTests.load(0);
 		LocalDB.updateCarUnlocked(car, true);
 		LocalDB.curCarIdx = car;
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowRatingDlg);
-		GameUI.instance.ratingDlg.onClick(GarageTests.button("BtnNext"));
-		GameUI.instance.ratingDlg.onClick(GarageTests.button("BtnNext"));
+		MsgFacade.sendMsg(M.ShowRatingDlg);
+		GameUI.instance.ratingDlg.onClick(button("BtnNext"));
+		GameUI.instance.ratingDlg.onClick(button("BtnNext"));
 		LocalDB.updateGold(-gold());
 		return GameUI.instance.maintainDlg;
-	}
-
-	static List<string> logged(System.Action a)
-	{
-		List<string> log = new List<string>();
-		System.Action<string> old = Host.log;
-		Host.log = s => log.Add(s);
-		try
-		{
-			a();
-		}
-		finally
-		{
-			Host.log = old;
-			RiseSdk.paid = false;
-		}
-		return log;
 	}
 
 	[Fact]
@@ -81,7 +49,7 @@ public class MoneyTests
 		Assert.Equal("00:00:00", m.maintainTime.text);
 		Assert.True(m.repairBtn.gameObject.activeSelf && !m.repairBtn.GetComponent<Button>().interactable);
 		Assert.Equal("Beetle Maintenance Complete!", text(TipManager.instance.normalTip, "Text"));
-		Assert.Equal(1, LocalDB.getMissionProgress(XGameConfigs.MissionType.MaintenanceCar, MissionDlg.ContentType.Achieve, 3));
+		Assert.Equal(1, RaceTests.achieve(XGameConfigs.MissionType.MaintenanceCar));
 	}
 
 	[Fact]
@@ -124,10 +92,10 @@ public class MoneyTests
 		MaintainDlg m = raceToMaintenance(2);
 		LocalDB.updateGold(100);
 		m.onGoldRepair();
-		MsgFacade.sendMsg(MsgFacade.MsgType.BackToGarage);
+		MsgFacade.sendMsg(M.BackToGarage);
 		Host.step(0.5f);
 		GarageUI g = Object.FindObjectOfType<GarageUI>();
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowMaintainTimerDlg);
+		MsgFacade.sendMsg(M.ShowMaintainTimerDlg);
 		MaintainTimerDlg t = g.maintainTimerDlg;
 		Assert.Equal("2", t.diamondNum.text);
 		Host.step(10f);
@@ -167,7 +135,7 @@ public class MoneyTests
 		Assert.True(u.topSpeedPanel.Find("upgrade").gameObject.activeSelf);
 		Host.step(1.2f);
 		Assert.False(u.topSpeedPanel.Find("upgrade").gameObject.activeSelf);
-		Assert.Equal(1, LocalDB.getMissionProgress(XGameConfigs.MissionType.UpgradeCar, MissionDlg.ContentType.Achieve, 2));
+		Assert.Equal(1, RaceTests.achieve(XGameConfigs.MissionType.UpgradeCar));
 
 		LocalDB.updateDiamond(30);
 		u.onFullUpgrade();
@@ -193,7 +161,7 @@ public class MoneyTests
 		LocalDB.updateCarTopSpeedLevel(0, 5);
 		LocalDB.updateCarAccLevel(0, 3);
 		LocalDB.updateGold(1000);
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowUpgradeCar);
+		MsgFacade.sendMsg(M.ShowUpgradeCar);
 		UpgradeCarDlg u = GameUI.instance.upgradeCarDlg;
 		Assert.True(u.freeCoinBtn.activeSelf);
 		// VIP 1 takes 10% off: 200 gold, 12 gems (level 4 is paid in gems), 30 gems in full.
@@ -224,23 +192,24 @@ public class MoneyTests
 		Host.step(1f);
 		GarageUI g = Object.FindObjectOfType<GarageUI>();
 		Assert.True(g.carSaleDlg.gameObject.activeSelf && g.carSaleDlg.onlyCarPanel.gameObject.activeSelf);
-		XGlobal.curBigLv = 0;
 	}
 
 	[Fact]
 	public void freeCoinDialogGivesGoldAndGemsByAdsAfterTheirCooldowns()
 	{
 		GarageUI g = GarageTests.garage();
-		g.mainMenu.onStart();
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowFreeCoinDlg);
+		MsgFacade.sendMsg(M.ShowFreeCoinDlg);
 		FreeCoinDlg f = g.freeCoinDlg;
 		Assert.True(f.freeCoinBtn.interactable && f.freeDiamondBtn.interactable);
-		f.commonClick(GarageTests.button("WatchGold"));
-		f.commonClick(GarageTests.button("WatchDia"));
+		f.commonClick(button("WatchGold"));
+		f.commonClick(button("WatchDia"));
 		Assert.Equal(300f, gold());
 		Assert.Equal(2f, gems());
 		Assert.Equal("300", text(g.moneyPanel, "BG-diamond/Lab-Money"));
 		Assert.False(f.freeCoinBtn.interactable || f.freeDiamondBtn.interactable);
+		// The grants and their cooldowns are kept: a new start reads them back.
+		LocalDB.init();
+		Assert.True(gold() == 300f && gems() == 2f && LocalDB.freeCoinCount == 1);
 		Host.step(60f);
 		Assert.Matches("^00:0(0:59|1:00)$", text(f.freeCoinBtn.transform, "Time"));
 		Assert.Matches("^00:0(2:59|3:00)$", text(f.freeDiamondBtn.transform, "Time"));
@@ -252,38 +221,52 @@ public class MoneyTests
 	}
 
 	[Fact]
-	public void shopSellsVipLevelsForGemsDropsBoughtGiftPacksAndToastsALackOfGems()
+	public void shopSellsGemPacksByBillingGoldBoxesAndVipLevelsForGemsAndDropsBoughtGiftPacks()
 	{
 		GarageUI g = GarageTests.garage();
-		g.mainMenu.onStart();
 		ShopDlg s = g.shopDlg;
-		List<string> log = logged(() => s.commonClick(GarageTests.button("Box 1")));
+		GarageTests.Probe p = new GarageTests.Probe();
+		MsgFacade.registorMediator(p);
+		List<string> log = logged();
+		s.commonClick(button("Box 1"));
 		Assert.Contains(log, l => l.Contains("Lack of GEM!"));
 		Assert.Equal(0f, gold());
 
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowShopDlg, ShopDlg.ShopTabState.Vip);
-		s.commonClick(GarageTests.button("VipBuy"));
+		// A gem pack by billing: unpaid, the failure goes out with its billing id; paid, the gems.
+		MsgFacade.sendMsg(M.ShowShopDlg, ShopDlg.ShopTabState.Diamond);
+		s.commonClick(button("Box 2"));
+		Assert.Equal(1, p.bodies[p.got.IndexOf(M.PayFailed)]);
+		Assert.Equal(0f, gems());
+		RiseSdk.paid = true;
+		s.commonClick(button("Box 2"));
+		Assert.Contains(M.PaySuccess, p.got);
+		Assert.True(gems() == 40f && LocalDB.hasFreeAd);
+		Assert.Equal("40", text(g.moneyPanel, "BG-diamond/Lab-Diamond"));
+		LocalDB.updateDiamond(20);
+		s.commonClick(button("Box 1"));
+		s.commonClick(button("Box 5"));
+		Assert.Equal(5f, gems());
+		Assert.Equal(27500f, gold());
+
+		MsgFacade.sendMsg(M.ShowShopDlg, ShopDlg.ShopTabState.Vip);
+		s.commonClick(button("VipBuy"));
 		Assert.True(s.diamondTg.isOn && !s.vipTg.isOn);
-		LocalDB.updateDiamond(1100);
-		s.commonClick(GarageTests.button("VipBuy"));
+		LocalDB.updateDiamond(1095);
+		s.commonClick(button("VipBuy"));
 		Assert.Equal(0, LocalDB.vipLv);
 		Assert.Equal("1", s.curVipLvTxt.text);
-		Assert.True(s.vipContent.Find("BG/Vip1").gameObject.activeSelf && s.vipContent.Find("BG/Btn").gameObject.activeSelf);
+		Assert.True(on(s.vipContent, "BG/Vip1") && on(s.vipContent, "BG/Btn"));
 		for (int i = 0; i < 4; i++)
-			s.commonClick(GarageTests.button("VipBuy"));
+			s.commonClick(button("VipBuy"));
 		Assert.Equal(4, LocalDB.vipLv);
 		Assert.Equal(0f, gems());
-		Assert.True(s.vipContent.Find("BG/Vip5").gameObject.activeSelf);
-		Assert.False(s.vipContent.Find("BG/Btn").gameObject.activeSelf || s.vipRightBtn.activeSelf);
+		Assert.True(on(s.vipContent, "BG/Vip5"));
+		Assert.False(on(s.vipContent, "BG/Btn") || s.vipRightBtn.activeSelf);
 
 		Transform packs = s.carGiftContent.Find("MatchList/Content");
-		logged(() =>
-		{
-			RiseSdk.paid = true;
-			s.commonClick(packs.Find("Car1").gameObject);
-		});
+		s.commonClick(packs.Find("Car1").gameObject);
 		Assert.True(LocalDB.isCarUnlocked(7));
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowShopDlg, ShopDlg.ShopTabState.CarGift);
+		MsgFacade.sendMsg(M.ShowShopDlg, ShopDlg.ShopTabState.CarGift);
 		Host.frame();
 		Assert.Equal(4, packs.childCount);
 		Assert.Equal("Car2", packs.GetChild(0).name);
@@ -293,28 +276,23 @@ public class MoneyTests
 	public void innerShopInTheRaceGrantsPaidGemsAndEndsTheAds()
 	{
 		RaceTests.load(0);
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowInnerShop);
+		MsgFacade.sendMsg(M.ShowInnerShop);
 		InnerShop s = GameUI.instance.innerShop;
 		Assert.True(s.gameObject.activeSelf);
-		s.commonClick(GarageTests.button("Box 2"));
-		Assert.Equal(0f, gems());
-		Assert.False(LocalDB.hasFreeAd);
-		logged(() =>
-		{
-			RiseSdk.paid = true;
-			s.commonClick(GarageTests.button("Box 2"));
-		});
+		RiseSdk.paid = true;
+		s.commonClick(button("Box 2"));
 		Assert.Equal(40f, gems());
 		Assert.True(LocalDB.hasFreeAd);
-		s.commonClick(GarageTests.button("Box 1"));
+		s.commonClick(button("Box 1"));
 		Assert.Equal(35f, gems());
 		Assert.Equal(2500f, gold());
 		Assert.Equal("35", text(GameUI.instance.moneyPanel, "BG-diamond/Lab-Diamond"));
-		s.commonClick(GarageTests.button("Button"));
+		s.commonClick(button("Button"));
 		Host.step(0.5f);
 		Assert.False(s.gameObject.activeSelf);
 		// A paying player sees no full-screen ad at the race's end.
-		List<string> log = logged(() => MsgFacade.sendMsg(MsgFacade.MsgType.ShowRatingDlg));
+		List<string> log = logged();
+		MsgFacade.sendMsg(M.ShowRatingDlg);
 		Assert.DoesNotContain(log, l => l.Contains("full screen ad"));
 	}
 
@@ -322,15 +300,11 @@ public class MoneyTests
 	public void paymentsGrantByBillingIdAndRewardAdsReportTheirItem()
 	{
 		GarageUI g = GarageTests.garage();
-		g.mainMenu.onStart();
-		logged(() =>
-		{
-			RiseSdk.paid = true;
-			XGlobal.DoBilling(XGlobal.XReadOnly.BuyVipNormal);
-			XGlobal.DoBilling(XGlobal.XReadOnly.BuyVipDiscount);
-			XGlobal.DoBilling(XGlobal.XReadOnly.BuyCar6Diamond100);
-			XGlobal.DoBilling(XGlobal.XReadOnly.BuyCarGift2_CarId_14_15_16);
-		});
+		RiseSdk.paid = true;
+		XGlobal.DoBilling(XGlobal.XReadOnly.BuyVipNormal);
+		XGlobal.DoBilling(XGlobal.XReadOnly.BuyVipDiscount);
+		XGlobal.DoBilling(XGlobal.XReadOnly.BuyCar6Diamond100);
+		XGlobal.DoBilling(XGlobal.XReadOnly.BuyCarGift2_CarId_14_15_16);
 		// Each VIP level brings its extra gems: 50 at VIP 1, 100 at VIP 2.
 		Assert.Equal(1, LocalDB.vipLv);
 		Assert.Equal(250f, gems());
@@ -339,26 +313,19 @@ public class MoneyTests
 
 		GarageTests.Probe p = new GarageTests.Probe();
 		MsgFacade.registorMediator(p);
-		try
-		{
-			XGlobal.getFreeColor(0, 3);
-			XGlobal.getFreeWheel(0, 1);
-			XGlobal.getFreeTail(0, 2);
-			// No car, nothing to grant.
-			XGlobal.getFreeColor(-1, 3);
-			XGlobal.getFreeTail(0, -1);
-			XGlobal.getFreeRepair(-1);
-			MsgFacade.sendMsg(MsgFacade.MsgType.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
-			g.carSaleDlg.onGetFreeTrialCar();
-			Assert.Equal(new[] { MsgFacade.MsgType.GetFreeColorSuccess, MsgFacade.MsgType.GetFreeWheelSuccess, MsgFacade.MsgType.GetFreeTailSuccess,
-				MsgFacade.MsgType.ShowCarSaleDlg, MsgFacade.MsgType.GetFreeTrialCarSuccess }, p.got);
-			Assert.Equal(-1, XGlobal.curFreeColorCarIdx);
-			Assert.Equal(-1, XGlobal.curFreeTrialCarIdx);
-			Assert.Equal(0, LocalDB.freeRepairCount);
-		}
-		finally
-		{
-			MsgFacade.removeMediator(p);
-		}
+		XGlobal.getFreeColor(0, 3);
+		XGlobal.getFreeWheel(0, 1);
+		XGlobal.getFreeTail(0, 2);
+		// No car, nothing to grant.
+		XGlobal.getFreeColor(-1, 3);
+		XGlobal.getFreeTail(0, -1);
+		XGlobal.getFreeRepair(-1);
+		MsgFacade.sendMsg(M.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
+		g.carSaleDlg.onGetFreeTrialCar();
+		Assert.Equal(new[] { M.GetFreeColorSuccess, M.GetFreeWheelSuccess, M.GetFreeTailSuccess,
+			M.ShowCarSaleDlg, M.GetFreeTrialCarSuccess }, p.got);
+		Assert.Equal(-1, XGlobal.curFreeColorCarIdx);
+		Assert.Equal(-1, XGlobal.curFreeTrialCarIdx);
+		Assert.Equal(0, LocalDB.freeRepairCount);
 	}
 }

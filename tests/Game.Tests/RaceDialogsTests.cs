@@ -3,6 +3,8 @@ using EngineHost;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static RaceTests;
+using static TestGame;
 
 /// <summary>
 /// The 1 VS 1 and Test Drive modes, then the dialogs of the race: pause, rating and race over,
@@ -10,23 +12,6 @@ using Xunit;
 /// </summary>
 public class RaceDialogsTests
 {
-	const float salt = -928746f;
-
-	static GameObject button(string name)
-	{
-		return new GameObject(name);
-	}
-
-	static string text(Transform t, string path)
-	{
-		return t.Find(path).GetComponent<Text>().text;
-	}
-
-	static int achieve(XGameConfigs.MissionType type)
-	{
-		return LocalDB.getMissionProgress(type, MissionDlg.ContentType.Achieve, XGlobal.instance.getAchieveMissionTypeIdx(type));
-	}
-
 	// The player runs its laps at once, at the given place.
 	static RatingDlg finish(XCarController p, int rank)
 	{
@@ -39,30 +24,17 @@ public class RaceDialogsTests
 	}
 
 	[Fact]
-	public void oneVsOneRaceIsAgainstOneRival()
+	public void oneVsOneIsAgainstOneRivalAndSecondPlaceIsTheWorstResult()
 	{
-		RaceScene race = RaceTests.load(2);
-		XCarController p = RaceTests.go(race);
+		RaceScene race = load(2);
+		XCarController p = go(race);
 		Assert.Equal(2, race.getAllRankedRacers().Length);
 		Assert.EndsWith("/2", GameUI.instance.rankIdx.text);
-		RaceTests.drive(60f, () => GameUI.levelComplete);
-		Host.step(3f);
-		Assert.Equal(2, p.getCurLap());
-		RatingDlg r = GameUI.instance.ratingDlg;
-		Assert.Equal("1", r.rankIdx.text);
-		Assert.Equal(3, RaceTests.activeStars());
-		Assert.Equal("320", r.totalScore.text);
-		Assert.Equal(3, LocalDB.getSubLevelStar(0, 2));
-	}
-
-	[Fact]
-	public void oneVsOneSecondPlaceIsTheWorstResult()
-	{
-		RaceScene race = RaceTests.load(2);
-		RatingDlg r = finish(RaceTests.go(race), 2);
+		RatingDlg r = finish(p, 2);
 		Host.step(2f);
 		Assert.Equal("2", r.rankIdx.text);
-		Assert.Equal(0, RaceTests.activeStars());
+		Assert.Equal(0, activeStars());
+		// (30 + 5 x the match's index 2) x 1, the worst place's score.
 		Assert.Equal("40", r.totalScore.text);
 		Assert.Equal(0, LocalDB.getSubLevelStar(0, 2));
 	}
@@ -70,20 +42,17 @@ public class RaceDialogsTests
 	[Fact]
 	public void testDriveRacesTheMatchCarThenOffersItForSale()
 	{
-		TestGame.boot();
-		LocalDB.hasForceGuide = false;
-		GarageUI g = Object.FindObjectOfType<GarageUI>();
-		g.mainMenu.onStart();
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowSelectLevel);
-		g.selectLevel.onClickLevelBtn(0);
-		Host.frame();
-		g.selectMatch.uiMatchItemRoot.GetChild(4).GetComponent<UIMatchListItem>().toggle.isOn = true;
-		g.selectMatch.onRaceNow();
+		GarageUI g = GarageTests.garage();
+		GarageTests.choose(g, 0, 4).onRaceNow();
 		Host.step(0.5f);
-		XCarController p = RaceTests.go(RaceScene.instance);
+		XGameConfigs.Match m = XGameConfigs.instance.matchLevels[0].matches[4];
+		Assert.Equal(m.scene, Application.loadedLevelName);
+		Assert.Same(m, XGlobal.instance.curCfgMatch);
+		Assert.Equal(m.needCarIdx, LocalDB.curCarIdx);
+		XCarController p = go(RaceScene.instance);
 		Assert.Equal("Viper", p.carName);
 		Assert.Equal(XUser.instance.GetCarData(1).TopSpeed, p.topSpeedKPH);
-		RaceTests.drive(60f, () => GameUI.levelComplete);
+		finish(p, 1);
 		Host.step(3f);
 		Assert.True(GameUI.instance.ratingDlg.gameObject.activeSelf);
 		// A car on trial takes no wear.
@@ -101,9 +70,9 @@ public class RaceDialogsTests
 	[Fact]
 	public void testDriveOfAnOwnedCarGoesOnToMaintenance()
 	{
-		RaceScene race = RaceTests.load(4);
+		RaceScene race = load(4);
 		LocalDB.updateCarUnlocked(LocalDB.curCarIdx = 1, true);
-		RatingDlg r = finish(RaceTests.go(race), 1);
+		RatingDlg r = finish(go(race), 1);
 		Host.step(2f);
 		r.onClick(button("BtnNext"));
 		Host.step(0.5f);
@@ -115,9 +84,9 @@ public class RaceDialogsTests
 	[Fact]
 	public void pauseFreezesTheRaceKeepsSettingsAndContinuesRestartsOrLeaves()
 	{
-		RaceScene race = RaceTests.load(0);
-		XCarController p = RaceTests.go(race);
-		RaceTests.drive(2f, () => false);
+		RaceScene race = load(0);
+		XCarController p = go(race);
+		drive(2f, () => false);
 		GameUI.instance.onClick(button("BtnPause"));
 		PauseDlg pause = GameUI.instance.pauseDlg;
 		Assert.True(pause.gameObject.activeSelf);
@@ -154,7 +123,7 @@ public class RaceDialogsTests
 		Assert.False(GameUI.isReady || GameUI.gamePause);
 		// The settings were saved and come back in the new race's pause.
 		LocalDB.init();
-		p = RaceTests.go(RaceScene.instance);
+		p = go(RaceScene.instance);
 		GameUI.instance.onClick(button("BtnPause"));
 		pause = GameUI.instance.pauseDlg;
 		Assert.Equal(0.3f, pause.musicSlider.value);
@@ -171,34 +140,23 @@ public class RaceDialogsTests
 	}
 
 	[Fact]
-	public void pauseIsRefusedWhileTheGuideForcesItsSteps()
-	{
-		RaceTests.load(0, true);
-		Object.FindObjectOfType<UILoading>().OnTap();
-		Host.step(8f);
-		Assert.True(GuideItem.forceGuiding);
-		GameUI.instance.onClick(button("BtnPause"));
-		Assert.False(GameUI.instance.pauseDlg.gameObject.activeSelf);
-	}
-
-	[Fact]
 	public void ratingCountsUpBonusesAndVipCoinsKeepsTheResultAndGoesToMaintenance()
 	{
-		RaceScene race = RaceTests.load(0);
+		RaceScene race = load(0);
 		LocalDB.updateVipLevel(0);
-		float gold = LocalDB.gold - salt;
-		XCarController p = RaceTests.go(race);
-		RaceTests.drive(3f, () => false);
+		float gold0 = gold();
+		XCarController p = go(race);
+		drive(3f, () => false);
 		GameUI.instance.totalFlyTime = 3.74f;
 		GameUI.instance.perfectDrift = 2;
 		RatingDlg r = finish(p, 2);
 		Assert.True(r.gameObject.activeSelf);
 		Assert.Equal("2", r.rankIdx.text);
-		Assert.Equal(2, RaceTests.activeStars());
+		Assert.Equal(2, activeStars());
 		Assert.Equal(XUtils.Tools.convertToMinuteTime((int)(p.totalRunTime * 1000)), r.totalTime.text);
 		// Place 2 scores 30 x 4, fly time 3.7 s gives 18, two perfect drifts 20; VIP level 0 adds 10% coins.
 		int score = 120 + 18 + 20, coins = (int)(score * 1.1f);
-		Assert.Equal(coins, LocalDB.gold - salt - gold);
+		Assert.Equal(coins, gold() - gold0);
 		Assert.Equal("0", r.totalScore.text);
 		Transform[] rows = r.itemPanel.Cast<Transform>().Where(t => t.name != "Item").ToArray();
 		Assert.Equal(new[] { "Fly Time x", "Perfect Dirft x" }, rows.Select(t => text(t, "Lab-ShowItems")));
@@ -225,14 +183,14 @@ public class RaceDialogsTests
 		Host.step(0.5f);
 		Assert.False(r.gameObject.activeSelf);
 		Assert.True(GameUI.instance.maintainDlg.gameObject.activeSelf);
-		Assert.Equal((gold + coins).ToString(), text(GameUI.instance.moneyPanel, "BG-diamond/Lab-Money"));
+		Assert.Equal((gold0 + coins).ToString(), text(GameUI.instance.moneyPanel, "BG-diamond/Lab-Money"));
 	}
 
 	[Fact]
 	public void aTapSkipsTheCountUpThenRankAndRestartAct()
 	{
-		RaceScene race = RaceTests.load(0);
-		RatingDlg r = finish(RaceTests.go(race), 1);
+		RaceScene race = load(0);
+		RatingDlg r = finish(go(race), 1);
 		Host.step(0.5f);
 		Assert.NotEqual("240", r.totalScore.text);
 		// The first tap only finishes the count, whatever it hit.
@@ -252,27 +210,11 @@ public class RaceDialogsTests
 	}
 
 	[Fact]
-	public void guideRaceRatingGrantsCoinsButKeepsNoResult()
-	{
-		RaceTests.load(0, true);
-		float gold = LocalDB.gold;
-		Object.FindObjectOfType<UILoading>().OnTap();
-		Host.step(8f);
-		GameUI.instance.onClick(button("Touch"));
-		finish(RaceScene.instance.playerCarEngine, 1);
-		Assert.Equal(240f, LocalDB.gold - gold);
-		Assert.Equal(0, LocalDB.getSubLevelStar(0, 0));
-		Assert.Equal(0f, LocalDB.getLevelBestTime(0, 0));
-		Assert.Equal(0, achieve(XGameConfigs.MissionType.TotalMatch));
-		Assert.Equal(0, LocalDB.getCarReducedMaintainNum(0));
-	}
-
-	[Fact]
 	public void raceOverListsRacersByRankWithLiveTimesThenTheRatingOnce()
 	{
-		RaceScene race = RaceTests.load(0);
-		XCarController p = RaceTests.go(race);
-		RaceTests.drive(3f, () => false);
+		RaceScene race = load(0);
+		XCarController p = go(race);
+		drive(3f, () => false);
 		MsgFacade.sendMsg(MsgFacade.MsgType.ShowRaceOverDlg);
 		RaceOverDlg over = GameUI.instance.raceOverDlg;
 		Assert.True(over.gameObject.activeSelf);

@@ -2,6 +2,7 @@ using System.Linq;
 using EngineHost;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The race jobs on the host's race scene (a ring of 20 nodes, the player on the touch buttons), then
@@ -15,7 +16,6 @@ public class RaceTests
 		TestGame.boot();
 		LocalDB.hasForceGuide = guide;
 		LocalDB.updateControlMode(LocalDB.ControlMode.Touch);
-		XGlobal.curBigLv = 0;
 		XGlobal.curSubLv = subLv;
 		XGlobal.instance.curCfgMatch = guide ? XGlobal.instance.guideMatch : XGameConfigs.instance.matchLevels[0].matches[subLv];
 		UILoading.LoadGameLevel(XGlobal.instance.curCfgMatch.scene);
@@ -31,6 +31,20 @@ public class RaceTests
 			Host.frame();
 		Host.step(1f);
 		return race.playerCarEngine;
+	}
+
+	// The guide race from the tap to its first stop, the choice of control.
+	internal static RaceScene guide()
+	{
+		RaceScene race = load(0, true);
+		Object.FindObjectOfType<UILoading>().OnTap();
+		Host.step(8f);
+		return race;
+	}
+
+	internal static int achieve(XGameConfigs.MissionType type)
+	{
+		return LocalDB.getMissionProgress(type, MissionDlg.ContentType.Achieve, XGlobal.instance.getAchieveMissionTypeIdx(type));
 	}
 
 	static GameObject btn(string name)
@@ -72,7 +86,7 @@ public class RaceTests
 	public void classicRaceRunsItsLapsToTheRatingDialog()
 	{
 		RaceScene race = load(0);
-		float gold = LocalDB.gold;
+		float gold0 = gold();
 		XCarController p = go(race);
 		Assert.Equal("1/2", GameUI.instance.lap.text);
 		drive(40f, () => p.getCurLap() == 1);
@@ -91,7 +105,7 @@ public class RaceTests
 		Assert.Equal(System.Math.Max(0, 4 - p.rankIdx), activeStars());
 		int score = 30 * new[] { 0, 8, 4, 2, 1 }[p.rankIdx];
 		Assert.Equal(score.ToString(), GameUI.instance.ratingDlg.totalScore.text);
-		Assert.Equal(score, LocalDB.gold - gold);
+		Assert.Equal(score, gold() - gold0);
 		// The AI drives the player's car on after the finish.
 		Assert.True(p.car is XAICar && p.currentSpeedKPH > 50f);
 	}
@@ -136,14 +150,17 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void guideRaceStopsAtEachTriggerUntilTheTaughtButton()
+	public void guideRaceStopsAtEachTriggerUntilTheTaughtButtonThenPaysButKeepsNoResult()
 	{
-		RaceScene race = load(0, true);
-		Object.FindObjectOfType<UILoading>().OnTap();
-		Host.step(8f);
+		RaceScene race = guide();
+		float gold0 = gold();
 		Assert.Equal(GuideItem.GuideType.SelectControl, GuideItem.curGuideType);
 		Assert.Equal(0f, Time.timeScale);
-		GameUI.instance.onClick(new GameObject("Touch"));
+		// No pause while the guide forces its steps.
+		Assert.True(GuideItem.forceGuiding);
+		GameUI.instance.onClick(button("BtnPause"));
+		Assert.False(GameUI.instance.pauseDlg.gameObject.activeSelf);
+		GameUI.instance.onClick(button("Touch"));
 		Assert.Equal(1f, Time.timeScale);
 		string[][] taught = { new[] { "BtnL" }, new[] { "BtnNitroL" }, new[] { "BtnNitroR" }, new[] { "BtnBrakeR" }, new[] { "BtnL", "BtnBrakeR" } };
 		for (int i = 0; i < taught.Length; i++)
@@ -171,8 +188,16 @@ public class RaceTests
 		Assert.Equal(GuideItem.GuideType.GuideEnd, GuideItem.curGuideType);
 		Assert.False(GuideItem.forceGuiding);
 		Assert.Equal(0, race.playerCarEngine.getCurLap());
-		Host.step(2f);
-		Assert.True(GameUI.instance.ratingDlg.gameObject.activeSelf);
+		Host.step(5f);
+		RatingDlg r = GameUI.instance.ratingDlg;
+		Assert.True(r.gameObject.activeSelf);
+		// Its rating pays the coins but keeps no stars, best time, task or wear.
+		Assert.NotEqual("0", r.totalCoin.text);
+		Assert.Equal(r.totalCoin.text, (gold() - gold0).ToString());
+		Assert.Equal(0, LocalDB.getSubLevelStar(0, 0));
+		Assert.Equal(0f, LocalDB.getLevelBestTime(0, 0));
+		Assert.Equal(0, achieve(XGameConfigs.MissionType.TotalMatch));
+		Assert.Equal(0, LocalDB.getCarReducedMaintainNum(0));
 	}
 
 	[Fact]

@@ -1,99 +1,54 @@
 using System.Collections.Generic;
+using System.Linq;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
-/// The boot's price salt and extra-data wait, then the small widgets where the game's scenes use
-/// them (or on their own where no scene does), and CircleQueue's rules.
+/// The small widgets where the game's scenes use them (or on their own where no scene does), and
+/// CircleQueue's rules.
 /// </summary>
 public class WidgetTests
 {
-	const float salt = -928746f;
-
-	static GarageUI garage()
-	{
-		TestGame.boot();
-		LocalDB.hasForceGuide = false;
-		return Object.FindObjectOfType<GarageUI>();
-	}
-
 	// The sounds a person would hear while a runs, from the audio stand-in's log lines.
 	static List<string> heard(System.Action a)
 	{
-		List<string> l = new List<string>();
-		System.Action<string> old = Host.log;
-		Host.log = s => { if (s.StartsWith("sound: ")) l.Add(s.Substring(7)); };
-		try
-		{
-			a();
-		}
-		finally
-		{
-			Host.log = old;
-		}
-		return l;
-	}
-
-	[Fact]
-	public void bootSaltsCarPricesAndTheMenuWaitsForTheExtraData()
-	{
-		GarageUI g = garage();
-		Assert.Equal(5000f + salt, XGameConfigs.instance.cars[1].unlockPrice.price);
-		Assert.Equal(300f + salt, XGameConfigs.instance.cars[1].upgradePrices[0].topSpeed);
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
-		Assert.Equal("5000", g.carSaleDlg.onlyCarPanel.Find("PriceAfter").GetComponent<Text>().text);
-		g.carSaleDlg.hide();
-
-		// Until the extra data is got, the menu shows the wait mask and Start does nothing.
-		Assert.False(g.waitMask.activeSelf);
-		LocalDB.extraDataGetted = false;
-		g.mainMenu.show();
-		Assert.True(g.waitMask.activeSelf);
-		g.mainMenu.onStart();
-		Assert.True(g.mainMenu.gameObject.activeSelf);
-		Assert.False(g.garage.activeSelf);
-		typeof(XGlobal).GetMethod("parseExtraData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(XGlobal.instance, null);
-		Assert.False(g.waitMask.activeSelf);
-		g.mainMenu.onStart();
-		Assert.True(g.garage.activeSelf);
+		List<string> l = logged();
+		a();
+		return l.Where(s => s.StartsWith("sound: ")).Select(s => s.Substring(7)).ToList();
 	}
 
 	[Fact]
 	public void matchPictureFadesInOnEachChoice()
 	{
-		GarageUI g = garage();
-		g.mainMenu.onStart();
-		MsgFacade.sendMsg(MsgFacade.MsgType.ShowSelectLevel);
-		g.selectLevel.onClickLevelBtn(0);
-		Host.frame();
-		UIFadeImage fade = g.selectMatch.uiPicture.GetComponent<UIFadeImage>();
+		UISelectMatch sm = GarageTests.choose(GarageTests.garage(), 0, 0);
+		UIFadeImage fade = sm.uiPicture.GetComponent<UIFadeImage>();
 		System.Func<int, float> choose = i =>
 		{
-			g.selectMatch.uiMatchItemRoot.GetChild(i).GetComponent<UIMatchListItem>().toggle.isOn = true;
-			return g.selectMatch.uiPicture.color.a;
+			GarageTests.item(sm, i).toggle.isOn = true;
+			return sm.uiPicture.color.a;
 		};
 		Host.step(1f);
 		Assert.InRange(choose(1), 0.01f, 0.5f);
 		Assert.True(fade.enabled);
 		Host.step(1f);
-		Assert.Equal(1f, g.selectMatch.uiPicture.color.a);
+		Assert.Equal(1f, sm.uiPicture.color.a);
 		Assert.False(fade.enabled);
 		Assert.InRange(choose(2), 0.01f, 0.5f);
 		// A choice while the picture still fades starts it again.
 		Host.frame();
-		float a = g.selectMatch.uiPicture.color.a;
+		float a = sm.uiPicture.color.a;
 		Assert.InRange(choose(3), 0.01f, a - 0.1f);
 		Host.step(1f);
-		Assert.Equal(1f, g.selectMatch.uiPicture.color.a);
+		Assert.Equal(1f, sm.uiPicture.color.a);
 	}
 
 	[Fact]
 	public void repairBarFillsAndTurnsFromRedToGreen()
 	{
-		GarageUI g = garage();
-		g.mainMenu.onStart();
+		GarageUI g = GarageTests.garage();
 		LocalDB.updateCarReducedMaintainNum(0, 75);
 		LocalDB.startMaintainCar(0);
 		MsgFacade.sendMsg(MsgFacade.MsgType.ShowMaintainTimerDlg);
@@ -125,7 +80,7 @@ public class WidgetTests
 		XCarController p = RaceTests.go(RaceTests.load(0));
 		// The controls show a moment after GO.
 		Host.step(1f);
-		GameUI.instance.onClick(new GameObject("BtnControl"));
+		GameUI.instance.onClick(button("BtnControl"));
 		Assert.Equal(LocalDB.ControlMode.Tilt, LocalDB.controlMode);
 		tilt(-0.2f);
 		Assert.Equal(-0.4f, p.steer, 4);
@@ -138,10 +93,8 @@ public class WidgetTests
 		Assert.Equal(0f, p.steer);
 
 		// In the guide race the tilt steers nothing until the steering lesson, which it ends.
-		p = RaceTests.load(0, true).playerCarEngine;
-		Object.FindObjectOfType<UILoading>().OnTap();
-		Host.step(8f);
-		GameUI.instance.onClick(new GameObject("Tilt"));
+		p = RaceTests.guide().playerCarEngine;
+		GameUI.instance.onClick(button("Tilt"));
 		tilt(-0.3f);
 		Assert.Equal(0f, p.steer);
 		tilt(0f);
