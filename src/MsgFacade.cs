@@ -62,7 +62,7 @@ public class MsgFacade {
 		// The loop runs backwards, so removing null entries, or a handler removing itself, does
 		// not skip the next mediator.
 		for (int i = mediators.Count - 1; i >= 0; i--) {
-			if (mediators[i] == null || mediators[i].Equals(null)) {
+			if (mediators[i] == null) {
 				mediators.RemoveAt(i);
 				continue;
 			}

@@ -27,7 +27,6 @@ namespace UnityEngine
 		protected internal virtual Object clone() { return (Object)MemberwiseClone(); }
 
 		public static void Destroy(Object o) { if (alive(o) && !Engine.toDestroy.Contains(o)) Engine.toDestroy.Add(o); }
-		public static void DestroyImmediate(Object o) { if (alive(o)) Engine.destroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject g = Engine.goOf(o);

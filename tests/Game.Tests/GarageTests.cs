@@ -26,16 +26,6 @@ public class GarageTests
 		}
 	}
 
-	class Gone : MonoBehaviour, MsgMediator
-	{
-		public int count;
-
-		public void handleMsg(M msgId, object body, System.Action action)
-		{
-			count++;
-		}
-	}
-
 	// The booted garage past the guide, with the main menu's Start tapped unless told not to.
 	internal static GarageUI garage(bool start = true)
 	{
@@ -186,10 +176,6 @@ public class GarageTests
 		MsgFacade.registorMediator(a);
 		MsgFacade.registorMediator(leaver);
 		MsgFacade.registorMediator(b);
-		// A destroyed mediator (its scene unloaded) gets nothing more.
-		Gone gone = new GameObject("Gone").AddComponent<Gone>();
-		MsgFacade.registorMediator(gone);
-		Object.DestroyImmediate(gone.gameObject);
 		MsgFacade.sendMsg(M.GetFreeTailSuccess, 7);
 		MsgFacade.sendMsg(M.GetFreeWheelSuccess);
 		MsgFacade.removeMediator(a);
@@ -199,6 +185,5 @@ public class GarageTests
 		Assert.Equal(a.got, b.got);
 		Assert.Equal(7, b.bodies[0]);
 		Assert.Equal(new[] { M.GetFreeTailSuccess }, leaver.got);
-		Assert.Equal(0, gone.count);
 	}
 }
