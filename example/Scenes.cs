@@ -88,6 +88,7 @@ public static class Scenes
 			match(Cfg.MatchType.TimeTrail, "LV1_04_City", "Tunnel", 1, 0, 2, 60, 45, 35),
 			match(Cfg.MatchType.TestDrive, "LV1_05_City", "Seaside", 1, 2, 0) } };
 		city.matches[4].needCarIdx = 1;
+		city.matches[1].needCarRange = Cfg.CarRange.B;
 		Cfg.MatchLevel desert = new Cfg.MatchLevel { name = "DESERT", unlockStarNum = 9, saleCarIdx = 1, saleCarLevelIdx = 0, saleCarOldPrice = 5000, saleCarNewPrice = 4000,
 			unlockPrice = new Cfg.CarPrice { priceType = Cfg.PriceType.Diamond, price = 30 }, matches = new[] {
 			match(Cfg.MatchType.Classic, "LV2_01_Desert", "Canyon", 2, 4, 3),

@@ -29,7 +29,7 @@ public static class LocalDB
 	public static float gold;
 	public static float diamond;
 	public static int vipLv;
-	// Both may be set by callers directly; save() stores them.
+	// Both may be set by callers directly; save() stores them (the car only when it is owned).
 	public static int curCarIdx;
 	public static bool hasForceGuide;
 
@@ -97,7 +97,9 @@ public static class LocalDB
 
 	public static void save()
 	{
-		PlayerPrefs.SetInt("curCarIdx", curCarIdx);
+		// a car on a test drive is never kept as the player's car
+		if (isCarUnlocked(curCarIdx))
+			PlayerPrefs.SetInt("curCarIdx", curCarIdx);
 		setBool("forceGuide", hasForceGuide);
 		PlayerPrefs.Save();
 	}

@@ -320,10 +320,24 @@ public class UISelectMatch : BaseUI
     {
         XGameConfigs.Match cfgMatch = XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[matchIndex];
         XGlobal.instance.curCfgMatch = cfgMatch;
-        // A one-car match races that car, as RatingDlg's test drive and CarSaleDlg expect.
+        // After a test drive the player's own car comes back (the save keeps no car on trial),
+        // unless the test car was bought.
+        if (!LocalDB.isCarUnlocked(LocalDB.curCarIdx))
+        {
+            LocalDB.curCarIdx = PlayerPrefs.GetInt("curCarIdx", 0);
+        }
+        // A one-car match races that car for this race only, as RatingDlg's test drive and
+        // CarSaleDlg expect; the own car is saved first.
         if (cfgMatch.needCarIdx >= 0)
         {
+            LocalDB.save();
             LocalDB.curCarIdx = cfgMatch.needCarIdx;
+        }
+        else if (cfgMatch.needCarRange != XGameConfigs.CarRange.None && XGameConfigs.instance.cars[LocalDB.curCarIdx].carRangeId != cfgMatch.needCarRange)
+        {
+            // A car of another class is offered the level's sale car instead of the race.
+            MsgFacade.sendMsg(MsgFacade.MsgType.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
+            return;
         }
         UILoading.LoadGameLevel(cfgMatch.scene);
     }

@@ -83,7 +83,6 @@ public class GarageDialogsTests
 		LocalDB.updateLevelBestTime(0, 3, 83.45f);
 		LocalDB.updateLastPlaySubLv(0, 3);
 		LocalDB.updateLastPlayBigLv(0);
-		XGameConfigs.instance.matchLevels[0].matches[2].needCarRange = XGameConfigs.CarRange.B;
 		MsgFacade.sendMsg(M.ShowSelectLevel);
 		g.selectLevel.onClickLevelBtn(0);
 		Assert.Equal("CITY 9/15 CLASSIC", sm.uiLevelName.text + " " + text(sm, "Title/BG/Lab-StarCount") + " " + item(sm, 0).matchType.text);
@@ -95,7 +94,7 @@ public class GarageDialogsTests
 		Assert.True(sm.modeInfo.text == XGlobal.instance.matchModeInfo[3] && raceNowOn(sm));
 		item(sm, 4).toggle.isOn = true;
 		Assert.Equal("Only \"Viper\" 00:00:00", sm.limitCarInfo.text + " " + sm.bestTime.text);
-		item(sm, 2).toggle.isOn = true;
+		item(sm, 1).toggle.isOn = true;
 		Assert.Equal("Only \"B\" Level Car", sm.limitCarInfo.text);
 
 		// The desert opens with 9 stars; its second match needs 12.
@@ -110,6 +109,25 @@ public class GarageDialogsTests
 		locked.toggle.isOn = true;
 		Assert.Equal("Dunes", sm.uiFieldName.text);
 		Assert.False(raceNowOn(sm));
+	}
+
+	[Fact]
+	public void raceNowOffersTheSaleCarToACarOfAnotherClassAndKeepsABoughtTestCar()
+	{
+		GarageUI g = garage();
+		// Harbour takes class B cars only: the Falcon (D) is offered the level's sale car.
+		choose(g, 0, 1).onRaceNow();
+		Host.step(0.5f);
+		Assert.Equal("Garage", Application.loadedLevelName);
+		Assert.True(on(g.carSaleDlg) && on(g.carSaleDlg.onlyCarPanel));
+		Assert.Equal("5000", text(g.carSaleDlg.onlyCarPanel, "PriceAfter"));
+		// The Viper (B), bought after its test drive, is the player's car from then on.
+		g.carSaleDlg.commonClick(button("Btn-NotBuy"));
+		LocalDB.updateCarUnlocked(LocalDB.curCarIdx = 1, true);
+		choose(g, 0, 1).onRaceNow();
+		Host.step(0.5f);
+		Assert.Equal("LV1_02_City", Application.loadedLevelName);
+		Assert.Equal(1, LocalDB.curCarIdx);
 	}
 
 	[Fact]

@@ -65,6 +65,13 @@ public class RaceDialogsTests
 		Assert.False(sale.onlyCarPanel.gameObject.activeSelf);
 		Assert.Equal("5000", text(sale.testDrivePanel, "PriceBefore"));
 		Assert.Equal("4000", text(sale.testDrivePanel, "PriceAfter"));
+
+		// Declined: the save keeps the player's own car, and the next race is run in it.
+		sale.commonClick(button("Btn-NotBuy"));
+		LocalDB.save();
+		Assert.Equal(0, PlayerPrefs.GetInt("curCarIdx", -1));
+		GarageTests.choose(Object.FindObjectOfType<GarageUI>(), 0, 0).onRaceNow();
+		Assert.Equal(0, LocalDB.curCarIdx);
 	}
 
 	[Fact]
