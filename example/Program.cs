@@ -16,6 +16,9 @@ using UObject = UnityEngine.Object;
 public static class Program
 {
 	static Dictionary<string, string> seen = new Dictionary<string, string>();
+	// The messages the garage's buttons send; the rest only the game's code or the SDK's answers send.
+	static string[] buttonMsgs = { "ShowMainMenu", "ShowSelectLevel", "ShowShopDlg", "ShowFreeCoinDlg", "ShowMissionDlg", "ShowSettingDlg",
+		"ShowRankDlg", "ShowLoginRewardDlg", "ShowMaintainTimerDlg" };
 	static string scene = "";
 
 	public static void Main(string[] args)
@@ -68,7 +71,9 @@ public static class Program
 			Host.pointerUp(find(arg));
 			break;
 		case "click":
-			Host.click(find(arg));
+			GameObject b = find(arg);
+			tappable(b);
+			Host.click(b);
 			break;
 		case "tilt":
 			Host.acceleration = new Vector3(float.Parse(arg), 0, -1);
@@ -77,15 +82,17 @@ public static class Program
 			Host.pressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
 			break;
 		case "msg":
-			// as a button of the garage screen sends it
+			// as a button of the garage screen sends it: only those that open a screen or dialog
 			string[] m = arg.Split(new[] { ' ' }, 2);
+			if (Application.loadedLevelName != "Garage" || Array.IndexOf(buttonMsgs, m[0]) < 0)
+				throw new Exception("no button here sends " + m[0]);
 			MsgFacade.sendMsg((MsgFacade.MsgType)Enum.Parse(typeof(MsgFacade.MsgType), m[0]), m.Length < 2 ? null : value(m[1]));
 			break;
 		case "type":
 			InputField f = UObject.FindObjectOfType<InputField>();
 			if (f == null)
 				throw new Exception("no active input field");
-			f.text = arg;
+			f.text = arg ?? "";
 			break;
 		default:
 			tap(w[0], arg);
@@ -97,25 +104,25 @@ public static class Program
 	// A handler as the inspector wires a button to it: "Type.method args" on the first active
 	// component of that type, "Type#2.method" on the third. A GameObject argument is the button of
 	// that name; the words of args go to the parameters in turn, the last one taking the rest.
+	// The button, where the line names it or the scene wired it to the handler, must be tappable.
 	static void tap(string what, string arg)
 	{
 		int dot = what.LastIndexOf('.');
 		string[] tn = what.Substring(0, dot).Split('#');
 		Type type = typeof(XGlobal).Assembly.GetType(tn[0]);
-		if (type == null)
-			throw new Exception("no class " + tn[0]);
+		if (type == null || !typeof(Component).IsAssignableFrom(type))
+			throw new Exception("no component " + tn[0]);
 		MethodInfo mi = type.GetMethod(what.Substring(dot + 1));
-		if (mi == null)
-			throw new Exception("no method " + what);
-		Component c = null;
-		if (!mi.IsStatic)
-		{
-			List<UObject> found = new List<UObject>(UObject.FindObjectsOfType(type));
-			int i = tn.Length > 1 ? int.Parse(tn[1]) : 0;
-			if (i >= found.Count)
-				throw new Exception("no active " + what.Substring(0, dot));
-			c = (Component)found[i];
-		}
+		if (mi == null || mi.IsStatic)
+			throw new Exception("no handler " + what);
+		List<UObject> found = new List<UObject>(UObject.FindObjectsOfType(type));
+		int n = tn.Length > 1 ? int.Parse(tn[1]) : 0;
+		if (n >= found.Count)
+			throw new Exception("no active " + what.Substring(0, dot));
+		Component c = (Component)found[n];
+		Button wired = Host.buttonOf(c, mi.Name);
+		if (wired != null)
+			tappable(wired.gameObject);
 		ParameterInfo[] ps = mi.GetParameters();
 		string[] args = arg == null ? new string[0] : arg.Split(new[] { ' ' }, Math.Max(1, ps.Length));
 		object[] a = new object[ps.Length];
@@ -127,7 +134,9 @@ public static class Program
 				a[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
 			else if (p == typeof(GameObject))
 			{
-				Transform t = c == null ? null : named(c.transform, args[i]);
+				Transform t = named(c.transform, args[i]);
+				if (t != null)
+					tappable(t.gameObject);
 				a[i] = t != null ? t.gameObject : temp = new GameObject(args[i]);
 			}
 			else
@@ -136,6 +145,14 @@ public static class Program
 		mi.Invoke(c, a);
 		if (temp != null)
 			UObject.Destroy(temp);
+	}
+
+	// a person taps only a shown button that is interactable
+	static void tappable(GameObject b)
+	{
+		Selectable[] s = b.GetComponents<Selectable>();
+		if (!b.activeInHierarchy || s.Length > 0 && !s[0].interactable)
+			throw new Exception(b.name + " is " + (b.activeInHierarchy ? "disabled" : "hidden") + ": no one can tap it");
 	}
 
 	// a number (also an enum's value) or a text

@@ -140,6 +140,7 @@ public static class Scenes
 		sm.uiPicture = add<RawImage>("uiPicture", sm.transform);
 		sm.uiPicture.gameObject.AddComponent<UIFadeImage>().enabled = false;
 		sm.pageIcons = new[] { add<Image>("Page1", sm.transform), add<Image>("Page2", sm.transform) };
+		button("Btn-RaceNow", sm.transform.Find("Panel"), sm.onRaceNow);
 		ShopDlg shop = g.shopDlg = dlg<ShopDlg>("ShopDlg", c);
 		ToggleGroup tabs = add<ToggleGroup>("Tabs", shop.transform);
 		shop.diamondTg = tab(tabs, "diamondTg", shop, "onDiamondTab");
@@ -147,9 +148,18 @@ public static class Scenes
 		shop.carGiftTg = tab(tabs, "carGiftTg", shop, "onCarGiftTab");
 		for (int i = 1; i <= 5; i++)
 			go("Car" + i, shop.transform.Find("carGiftContent/MatchList/Content")); // the gift packs, named as commonClick reads them
-		g.freeCoinDlg = dlg<FreeCoinDlg>("FreeCoinDlg", c);
+		shop.vipLeftBtn = go("Btn-ArrowL", shop.transform.Find("vipContent"));
+		shop.vipRightBtn = go("Btn-ArrowR", shop.transform.Find("vipContent"));
+		// the free gold and gems are the free coin dialog's: the shop's code keeps no cooldown state
+		// for its copies of those buttons (its update methods are empty), so they stay hidden
+		go("WatchGold", shop.transform.Find("diamondContent"), false);
+		go("WatchDia", shop.transform.Find("diamondContent"), false);
+		FreeCoinDlg fc = g.freeCoinDlg = dlg<FreeCoinDlg>("FreeCoinDlg", c);
+		fc.freeCoinBtn = add<Button>("WatchGold", fc.transform);
+		fc.freeDiamondBtn = add<Button>("WatchDia", fc.transform);
 		MissionDlg ms = g.missionDlg = dlg<MissionDlg>("MissionDlg", c);
 		ms.originItem = dlg<MissionItem>("MissionItem", ms.transform);
+		ms.originItem.getRewardBtn = button("getRewardBtn", ms.originItem.transform, ms.originItem.onGetReward);
 		tabs = add<ToggleGroup>("Tabs", ms.transform);
 		ms.taskBtn = tab(tabs, "taskBtn", ms, "onTaskTab");
 		ms.achieveBtn = tab(tabs, "achieveBtn", ms, "onAchieveTab");
@@ -168,7 +178,10 @@ public static class Scenes
 		g.carSaleDlg = dlg<CarSaleDlg>("CarSaleDlg", c);
 		g.maintainTimerDlg = dlg<MaintainTimerDlg>("MaintainTimerDlg", c);
 		g.maintainTimerDlg.maintainProgress = add<UIProgressBar>("maintainProgress", g.maintainTimerDlg.transform);
+		g.maintainTimerDlg.finishBtn = button("finishBtn", g.maintainTimerDlg.transform, g.maintainTimerDlg.onDiamondRepair).transform;
+		g.maintainTimerDlg.freeRepairBtn = button("freeRepairBtn", g.maintainTimerDlg.transform, g.maintainTimerDlg.onVedioRepair);
 		g.cdKeyDlg = dlg<CDKeyDlg>("CDKeyDlg", c);
+		add<Button>("Confirm", g.cdKeyDlg.transform); // the game locks it for a second after a code is sent
 	}
 
 	static void race(bool guide)
@@ -191,6 +204,8 @@ public static class Scenes
 		scene.obstacleAiCarPoints = go("TrafficPoints", null).transform;
 		for (int i = 4; i < 20; i += 4)
 			at("Point" + i, scene.obstacleAiCarPoints, ring(i, i % 8 == 0 ? 5 : -5));
+		scene.startCamPath = camPath("StartCam", 1);
+		scene.startCamPath_OneVsOne = camPath("StartCam1VS1", -1);
 		if (guide)
 		{
 			GuideItem.GuideType[] steps = { GuideItem.GuideType.Direction, GuideItem.GuideType.Nitro1, GuideItem.GuideType.Nitro2, GuideItem.GuideType.Brake, GuideItem.GuideType.Drift, GuideItem.GuideType.GuideEnd };
@@ -235,10 +250,35 @@ public static class Scenes
 			ui.raceOverDlg.rankList.Add(go("Rank" + (i + 1), ui.raceOverDlg.transform).transform);
 		ui.maintainDlg = dlg<MaintainDlg>("MaintainDlg", c);
 		ui.maintainDlg.maintainProgress = add<UIProgressBar>("maintainProgress", ui.maintainDlg.transform);
+		ui.maintainDlg.repairBtn = button("repairBtn", ui.maintainDlg.transform, ui.maintainDlg.onGoldRepair).transform;
+		ui.maintainDlg.finishBtn = button("finishBtn", ui.maintainDlg.transform, ui.maintainDlg.onDiamondRepair).transform;
+		ui.maintainDlg.freeRepairBtn = button("freeRepairBtn", ui.maintainDlg.transform, ui.maintainDlg.onVedioRepair);
 		ui.upgradeCarDlg = dlg<UpgradeCarDlg>("UpgradeCarDlg", c);
+		ui.upgradeCarDlg.fullBtn = button("fullBtn", ui.upgradeCarDlg.transform, ui.upgradeCarDlg.onFullUpgrade).transform;
+		ui.upgradeCarDlg.freeCoinBtn = button("freeCoinBtn", ui.upgradeCarDlg.transform, ui.upgradeCarDlg.onFreeGold);
 		ui.innerShop = dlg<InnerShop>("InnerShop", c);
 		ui.rankDlg = dlg<RankDlg>("RankDlg", c);
 		ui.changeNameDlg = dlg<ChangeNameDlg>("ChangeNameDlg", c);
+	}
+
+	// the camera's three sweeps during "3, 2, 1": past the grid on one side, from behind, then low in
+	// front, each looking at the start line
+	static RaceScene.CameraPath camPath(string name, float side)
+	{
+		Transform p = go(name, null).transform;
+		Transform line = at("StartLine", p, new Vector3(R, 1, -10));
+		RaceScene.CameraPath c = new RaceScene.CameraPath { pathSet = new RaceScene.CameraPathSet[3], lookAtType = new GoLookAtType[3], lookAtTarget = new Transform[3] };
+		Vector3[] from = { new Vector3(side * 15, 3, -30), new Vector3(side * 6, 6, -45), new Vector3(-side * 8, 2, 8) };
+		Vector3[] by = { new Vector3(0, 0, 12), new Vector3(-side * 6, -2, 10), new Vector3(side * 8, 0, 0) };
+		for (int i = 0; i < 3; i++)
+		{
+			c.pathSet[i] = new RaceScene.CameraPathSet { pathNode = new Transform[3] };
+			for (int j = 0; j < 3; j++)
+				c.pathSet[i].pathNode[j] = at("Cam" + i + j, p, new Vector3(R, 0, 0) + from[i] + j * by[i]);
+			c.lookAtType[i] = GoLookAtType.TargetTransform;
+			c.lookAtTarget[i] = line;
+		}
+		return c;
 	}
 
 	static Vector3 ring(int node, float side)
@@ -321,6 +361,14 @@ public static class Scenes
 	static UnityAction<A> handler<A>(Component target, string method)
 	{
 		return (UnityAction<A>)Delegate.CreateDelegate(typeof(UnityAction<A>), target, method);
+	}
+
+	// a button whose onClick the inspector wired to its handler
+	static GameObject button(string name, Transform parent, UnityAction onClick)
+	{
+		Button b = add<Button>(name, parent);
+		b.onClick.AddListener(onClick);
+		return b.gameObject;
 	}
 
 	static Toggle tab(ToggleGroup group, string name, Component dlg, string method)

@@ -1,4 +1,4 @@
-// Engine stand-in: AnimationCurve and Keyframe (Hermite evaluation with the flat tangents of new Keyframe(t, v), clamped at both ends).
+// Engine stand-in: AnimationCurve and Keyframe (Hermite evaluation with flat tangents, clamped at both ends).
 using System;
 
 namespace UnityEngine
@@ -6,14 +6,12 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 		public float Evaluate(float t)
 		{
 			int n = keys.Length;

@@ -9,7 +9,7 @@ namespace UnityEngine.Events
 	public class UnityEvent
 	{
 		internal List<UnityAction> calls = new List<UnityAction>();
-		// no caller adds one yet; kept so that Host.click can invoke a Button's onClick as the host API says
+		// the scene builders wire buttons to their handlers, as the inspector did
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		// A snapshot, as Unity's: listeners added or removed during the call wait for the next one.
 		public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }

@@ -33,7 +33,6 @@ namespace EngineHost
 		}
 		// runs a in the build phase: new objects wake when it returns
 		public static void build(Action a) { Engine.build(a); }
-		public static void loadScene(string name) { Engine.load(name); }
 		public static void frame() { Engine.frame(frameTime); }
 		public static void step(float seconds) { for (float t = 0; t < seconds - 1e-4f; t += frameTime) frame(); }
 		public static void pressKey(KeyCode k) { Input.pressed.Add(k); }

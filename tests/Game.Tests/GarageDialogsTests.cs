@@ -103,7 +103,7 @@ public class GarageDialogsTests
 		MsgFacade.sendMsg(M.ShowSelectLevel);
 		g.selectLevel.onClickLevelBtn(1);
 		Host.frame(); // the old list goes at the frame's end
-		Assert.True(sm.uiLevelName.text == "DESERT" && sm.pageIcons[1].color == Color.green);
+		Assert.True(sm.uiLevelName.text == "DESERT" && sm.pageIcons[1].color.Equals(Color.green));
 		UIMatchListItem locked = item(sm, 1);
 		Assert.True(on(locked.lockImage) && !on(locked.fieldName));
 		Assert.Equal("12", text(locked.lockImage, "Text"));
@@ -154,7 +154,7 @@ public class GarageDialogsTests
 		Assert.False(count.getRewardBtn.GetComponent<Button>().interactable);
 		Assert.True(races.progressTxt.text == "3/3" && races.getRewardBtn.GetComponent<Button>().interactable);
 		Assert.Equal("360", text(races.gold, "Text"));
-		races.onGetReward();
+		Host.click(races.getRewardBtn);
 		Assert.Equal(360f, gold());
 		Assert.True(races.gettedObj.activeSelf && !races.getRewardBtn.activeSelf);
 

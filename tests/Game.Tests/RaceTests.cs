@@ -87,7 +87,15 @@ public class RaceTests
 	{
 		RaceScene race = load(0);
 		float gold0 = gold();
-		XCarController p = go(race);
+		// During "3, 2, 1" the camera sweeps along the start path.
+		Vector3 cam = XCarCamera.instance.transform.position;
+		Object.FindObjectOfType<UILoading>().OnTap();
+		Host.step(1f);
+		Assert.NotEqual(cam, XCarCamera.instance.transform.position);
+		while (!GameUI.isReady)
+			Host.frame();
+		Host.step(1f);
+		XCarController p = race.playerCarEngine;
 		Assert.Equal("1/2", GameUI.instance.lap.text);
 		drive(40f, () => p.getCurLap() == 1);
 		Assert.Equal("2/2", GameUI.instance.lap.text);

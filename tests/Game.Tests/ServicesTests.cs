@@ -121,7 +121,7 @@ public class ServicesTests
 		Host.registerScene("Next", () => { });
 		bool done = false;
 		DelayInvoke.delayDo(() => done = true, 0.5f);
-		Host.loadScene("Next");
+		Application.LoadLevelAsync("Next");
 		Host.step(0.3f);
 		Assert.False(done);
 		Host.step(0.4f);

@@ -172,7 +172,7 @@ public class WidgetTests
 		CarLightRay ray = new GameObject("Ray").AddComponent<CarLightRay>();
 		ray.meshRenderer = ray.gameObject.AddComponent<MeshRenderer>();
 		ray.maxAngle = 90f;
-		ray.curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1), new Keyframe(2, 0));
+		ray.curve = new AnimationCurve { keys = new[] { new Keyframe(), new Keyframe { time = 1, value = 1 }, new Keyframe { time = 2 } } };
 		cam.transform.position = new Vector3(10, 0, 0);
 		cam.transform.rotation = Quaternion.LookRotation(new Vector3(-1, 0, 0));
 		Host.frame();
