@@ -150,10 +150,9 @@ public static class Scenes
 			go("Car" + i, shop.transform.Find("carGiftContent/MatchList/Content")); // the gift packs, named as commonClick reads them
 		shop.vipLeftBtn = go("Btn-ArrowL", shop.transform.Find("vipContent"));
 		shop.vipRightBtn = go("Btn-ArrowR", shop.transform.Find("vipContent"));
-		// the free gold and gems are the free coin dialog's: the shop's code keeps no cooldown state
-		// for its copies of those buttons (its update methods are empty), so they stay hidden
-		go("WatchGold", shop.transform.Find("diamondContent"), false);
-		go("WatchDia", shop.transform.Find("diamondContent"), false);
+		go("VipBuy", shop.transform.Find("vipContent/BG/Btn")); // the VIP button's argument, hidden with it at the top level
+		add<Button>("WatchGold", shop.transform.Find("diamondContent"));
+		add<Button>("WatchDia", shop.transform.Find("diamondContent"));
 		FreeCoinDlg fc = g.freeCoinDlg = dlg<FreeCoinDlg>("FreeCoinDlg", c);
 		fc.freeCoinBtn = add<Button>("WatchGold", fc.transform);
 		fc.freeDiamondBtn = add<Button>("WatchDia", fc.transform);

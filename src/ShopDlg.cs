@@ -375,12 +375,15 @@ public class ShopDlg : BasePopupUI
 
     }
 
+    // The shop's free gold and gem buttons wait out their cooldowns, as the free coin dialog's do.
     private void updateFreeCoinState(bool state)
     {
+        diamondContent.Find("WatchGold").GetComponent<Button>().interactable = state;
     }
 
     private void updateFreeDiamondState(bool state)
     {
+        diamondContent.Find("WatchDia").GetComponent<Button>().interactable = state;
     }
 
     /// <summary>

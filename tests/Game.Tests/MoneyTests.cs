@@ -270,6 +270,13 @@ public class MoneyTests
 		Host.frame();
 		Assert.Equal(4, packs.childCount);
 		Assert.Equal("Car2", packs.GetChild(0).name);
+
+		// Free gold by a reward ad; then its button waits out the cooldown.
+		MsgFacade.sendMsg(M.ShowShopDlg, ShopDlg.ShopTabState.Diamond);
+		Button free = s.diamondContent.Find("WatchGold").GetComponent<Button>();
+		Assert.True(free.interactable);
+		s.commonClick(free.gameObject);
+		Assert.False(free.interactable);
 	}
 
 	[Fact]
