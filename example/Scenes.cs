@@ -54,7 +54,7 @@ public static class Scenes
 			c.achievements = new[] { task(Cfg.MissionType.TotalMatch, 10, "Finish {num} races", 5, Cfg.PriceType.Diamond),
 				task(Cfg.MissionType.Rank1st, 3, "Win {num} races", 1000), task(Cfg.MissionType.UpgradeCar, 5, "Upgrade {num} times", 500),
 				task(Cfg.MissionType.MaintenanceCar, 3, "Repair your car {num} times", 300), task(Cfg.MissionType.Elimination, 3, "Survive {num} eliminations", 400),
-				task(Cfg.MissionType.TotalStar, 15, "Collect {num} stars", 10, Cfg.PriceType.Diamond) }; // MissionItem reads achievements[id] for tasks too
+				task(Cfg.MissionType.BrushPast, 10, "Brush past {num} cars", 10, Cfg.PriceType.Diamond) }; // MissionItem reads achievements[id] for tasks too
 			XGlobal x = g.AddComponent<XGlobal>();
 			// the boot scene took the native screen size, which the quality settings scale
 			XGlobal.screenW = Screen.width;
@@ -191,6 +191,15 @@ public static class Scenes
 		scene.obstacleAiCarPoints = go("TrafficPoints", null).transform;
 		for (int i = 4; i < 20; i += 4)
 			at("Point" + i, scene.obstacleAiCarPoints, ring(i, i % 8 == 0 ? 5 : -5));
+		// breakable items (blank art): a row across the road at nodes 5 and 15
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject item = at("Item" + i, null, ring(5 + i / 3 * 10, i % 3 * 8 - 8)).gameObject;
+			item.layer = LayerMask.NameToLayer(XGlobal.XReadOnly.ITEM_LAYER);
+			SphereCollider col = item.AddComponent<SphereCollider>();
+			col.isTrigger = true;
+			col.radius = 1.5f;
+		}
 		if (guide)
 		{
 			GuideItem.GuideType[] steps = { GuideItem.GuideType.Direction, GuideItem.GuideType.Nitro1, GuideItem.GuideType.Nitro2, GuideItem.GuideType.Brake, GuideItem.GuideType.Drift, GuideItem.GuideType.GuideEnd };
@@ -217,6 +226,9 @@ public static class Scenes
 		tilt.rightInput = add<XCarInput>("BtnR", k);
 		add<XCarButtonInput>("BtnBrakeR", k);
 		add<XCarButtonInput>("BtnNitroL", k);
+		// the bonus tips, hidden till the race shows them
+		foreach (string n in new[] { "Perfect Nitro", "City Break", "Safe Drive", "Brush Past" })
+			label("Lab", go(n.Replace(" ", "") + "Tip", b, false).transform, n);
 		label("Tilt", b.Find("Control-Option"), "TILT");
 		label("Touch", b.Find("Control-Option"), "TOUCH");
 		string[] hints = { "Steer to follow the road", "Tap NITRO to boost", "Boost again", "Tap BRAKE to slow down", "Steer and brake together to drift" };
@@ -274,6 +286,7 @@ public static class Scenes
 		XCarController c = g.AddComponent<XCarController>();
 		g.AddComponent<XAICar>();
 		g.AddComponent<SphereCollider>().radius = 2;
+		g.layer = LayerMask.NameToLayer(XGlobal.XReadOnly.CAR_NORMAL_LAYER);
 		c.wheelFL = g.transform.Find("Wheels/Wheel/Wheel_L");
 		c.wheelFR = g.transform.Find("Wheels/Wheel/Wheel_R");
 		c.wheelRL = g.transform.Find("Wheels/Wheel/Wheel_Back_L");

@@ -11,7 +11,9 @@ public class XAICar : MonoBehaviour
 
 	private XCarController ctrl;
 	private XRoadSystem road;
-	private bool obstacle;
+	// A traffic car, not a ranked racer.
+	[System.NonSerialized]
+	public bool obstacle;
 	private bool going;
 	private float offset;
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -103,6 +104,13 @@ public class XCarController : MonoBehaviour
 	private float driftDis;
 	private float wheelRoll;
 	private XCarInput nitroListened;
+	// The player's car: not hit again while it flashes; seconds since the last hit, for the safe drive;
+	// whether the drift going on has been hit; the cars now within BRUSH_PAST_DISTANCE, and whether
+	// each has touched it.
+	private bool flashing;
+	private float safeDriveTime;
+	private bool driftHit;
+	private Dictionary<XCarController, bool> nearCars = new Dictionary<XCarController, bool>();
 
 	void Awake()
 	{
@@ -145,6 +153,17 @@ public class XCarController : MonoBehaviour
 		if (speed > 0f)
 		{
 			keepOnRoad(ref speed);
+		}
+		if (timing && !isAI)
+		{
+			checkCars(ref speed);
+			safeDriveTime += dt;
+			if (safeDriveTime >= XGlobal.XReadOnly.SAFE_DRIVE_TIME)
+			{
+				safeDriveTime = 0f;
+				GameUI.instance.safeDriveCount++;
+				GameUI.instance.resetTip(GameUI.TipType.SafeDrive, true);
+			}
 		}
 		currentSpeedKPH = speed * XGlobal.XReadOnly.Mps2Kph;
 		if (timing)
@@ -227,6 +246,78 @@ public class XCarController : MonoBehaviour
 		speed *= 0.5f + 0.5f * Vector3.Dot(roadDir, trans.forward);
 		trans.position = closest + (pos - closest).normalized * ROAD_HALF_WIDTH;
 		trans.rotation = Quaternion.LookRotation(roadDir);
+		onHit();
+	}
+
+	/// <summary>
+	/// Plain distances stand in for the cars' colliders: a car within CAR_HIT_DISTANCE hits the
+	/// player's car unless it flashes; one that comes within BRUSH_PAST_DISTANCE and leaves without
+	/// touching it was brushed past.
+	/// </summary>
+	private void checkCars(ref float speed)
+	{
+		foreach (XCarController other in FindObjectsOfType<XCarController>())
+		{
+			if (other == this)
+			{
+				continue;
+			}
+			float dis = Vector3.Distance(other.trans.position, trans.position);
+			bool touched;
+			if (dis < XGlobal.XReadOnly.BRUSH_PAST_DISTANCE)
+			{
+				touched = dis < XGlobal.XReadOnly.CAR_HIT_DISTANCE;
+				if (touched && !flashing)
+				{
+					speed *= 0.5f;
+					onHit();
+					StartCoroutine(flash());
+					XAICar ai = other.car as XAICar;
+					if (ai != null && ai.obstacle)
+					{
+						ai.resetObstacleCar(false);
+					}
+				}
+				nearCars[other] = touched || nearCars.GetValueOrDefault(other);
+			}
+			else if (nearCars.Remove(other, out touched) && !touched)
+			{
+				GameUI.instance.brushPastCount++;
+				GameUI.instance.resetTip(GameUI.TipType.BrushPast, true);
+			}
+		}
+	}
+
+	// A hit ends the player's safe drive and spoils its drift.
+	private void onHit()
+	{
+		safeDriveTime = 0f;
+		driftHit = true;
+	}
+
+	// The car blinks: its layer goes to the flash layer and back every FLASH_INTERVAL.
+	private IEnumerator flash()
+	{
+		int normal = LayerMask.NameToLayer(XGlobal.XReadOnly.CAR_NORMAL_LAYER);
+		flashing = true;
+		for (float t = 0f; t < XGlobal.XReadOnly.FLASH_TIME; t += XGlobal.XReadOnly.FLASH_INTERVAL)
+		{
+			gameObject.layer = gameObject.layer == normal ? LayerMask.NameToLayer(XGlobal.XReadOnly.CAR_FLASH_LAYER) : normal;
+			yield return new WaitForSeconds(XGlobal.XReadOnly.FLASH_INTERVAL);
+		}
+		gameObject.layer = normal;
+		flashing = false;
+	}
+
+	// An item on the road (on the item layer) breaks as the player's car drives through it.
+	void OnTriggerEnter(Collider col)
+	{
+		if (!isAI && timing && col.gameObject.layer == LayerMask.NameToLayer(XGlobal.XReadOnly.ITEM_LAYER))
+		{
+			Destroy(col.gameObject);
+			GameUI.instance.cityBreakCount++;
+			GameUI.instance.resetTip(GameUI.TipType.CityBreak, true);
+		}
 	}
 
 	public void readyGo()
@@ -242,11 +333,16 @@ public class XCarController : MonoBehaviour
 			if (s == CarState.Drift)
 			{
 				driftDis = 0f;
+				driftHit = false;
 				GameUI.instance.resetTip(GameUI.TipType.DriftDis, true);
 			}
 			else if (state == CarState.Drift)
 			{
 				GameUI.instance.resetTip(GameUI.TipType.DriftDis, false);
+				if (!driftHit)
+				{
+					GameUI.instance.perfectDrift++;
+				}
 			}
 		}
 		state = s;

@@ -91,6 +91,10 @@ public class XGlobal : MonoBehaviour
 		//碰撞闪烁时间
 		public const float FLASH_TIME = 2f;
 		public const float FLASH_INTERVAL = 0.15f;
+		// Two cars' colliders touch within CAR_HIT_DISTANCE; a car passing within
+		// BRUSH_PAST_DISTANCE, untouched, is a brush past.
+		public const float CAR_HIT_DISTANCE = 4f;
+		public const float BRUSH_PAST_DISTANCE = 7f;
 
 		public const string CAR_NORMAL_LAYER = "Vehicle";
 		public const string CAR_FLASH_LAYER = "Flash";

@@ -272,7 +272,7 @@ namespace UnityEngine
 		static GameObject copyGo(GameObject src, Dictionary<object, object> map, List<Component> olds)
 		{
 			GameObject n = new GameObject(src.name);
-			n.tag = src.tag; n.act = src.act;
+			n.tag = src.tag; n.layer = src.layer; n.act = src.act;
 			map[src] = n; map[src.tr] = n.tr;
 			n.tr.copyFrom(src.tr);
 			foreach (Component c in src.comps)

@@ -1,4 +1,4 @@
-// Engine stand-in: GameObject, Component, Behaviour and MonoBehaviour (components, activation, coroutines).
+// Engine stand-in: GameObject, LayerMask, Component, Behaviour and MonoBehaviour (components, activation, coroutines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal RectTransform tr;
 		internal bool act = true, kept, asset;
 		public string tag = "Untagged";
+		public int layer;
 
 		public GameObject(string name, params Type[] components)
 		{
@@ -65,6 +66,17 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Engine.objects) if (!g.dead && g.tag == tag && g.activeInHierarchy) return g;
 			return null;
+		}
+	}
+
+	// the project's layer names, numbered as they are first asked for; 0 is Default
+	public static class LayerMask
+	{
+		static List<string> names = new List<string> { "Default" };
+		public static int NameToLayer(string name)
+		{
+			if (!names.Contains(name)) names.Add(name);
+			return names.IndexOf(name);
 		}
 	}
 

@@ -187,6 +187,60 @@ public class RaceDialogsTests
 	}
 
 	[Fact]
+	public void safeDrivesItemsCleanDriftsAndCloseShavesCountIntoTheRatingButHitsSpoilThem()
+	{
+		RaceScene race = load(0);
+		XCarController p = go(race);
+		GameUI ui = GameUI.instance;
+		XCarController[] others = Object.FindObjectsOfType<XCarController>().Where(c => c != p).ToArray();
+		foreach (XCarController c in others)
+			c.gameObject.SetActive(false);
+		// Alone on the road: twenty seconds without a hit are a safe drive, each row of items loses one,
+		// and a drift without a hit is perfect.
+		drive(20f, () => ui.safeDriveCount > 0);
+		Assert.Equal(new[] { 1, 2 }, new[] { ui.safeDriveCount, ui.cityBreakCount });
+		hold("BtnR", false);
+		hold("BtnL", true);
+		hold("BtnBrakeL", true);
+		Host.step(0.3f);
+		hold("BtnBrakeL", false);
+		Host.step(0.1f);
+		Assert.Equal(1, ui.perfectDrift);
+		// A traffic car hit in a drift stops and halves the player's speed, which flashes for a while;
+		// the drift is spoiled, and a car that touched is no brush past.
+		XCarController traffic = others.First(c => ((XAICar)c.car).obstacle);
+		hold("BtnBrakeL", true);
+		Host.step(0.1f);
+		traffic.gameObject.SetActive(true);
+		traffic.trans.position = p.trans.position + p.trans.forward * 4.5f;
+		float speed = p.currentSpeedKPH;
+		Host.frame();
+		Assert.InRange(p.currentSpeedKPH, speed * 0.4f, speed * 0.6f);
+		Assert.True(traffic.currentSpeedKPH < 1f);
+		Assert.Equal(LayerMask.NameToLayer(XGlobal.XReadOnly.CAR_FLASH_LAYER), p.gameObject.layer);
+		hold("BtnBrakeL", false);
+		hold("BtnL", false);
+		Host.step(2.5f);
+		Assert.Equal(LayerMask.NameToLayer(XGlobal.XReadOnly.CAR_NORMAL_LAYER), p.gameObject.layer);
+		Assert.Equal(new[] { 1, 0 }, new[] { ui.perfectDrift, ui.brushPastCount });
+		// A racer at rest, passed 5 m off on the outer side, is a brush past.
+		drive(2f, () => false);
+		XCarController racer = others.First(c => !((XAICar)c.car).obstacle);
+		racer.gameObject.SetActive(true);
+		racer.trans.position = p.trans.position + p.trans.forward * 10f + p.trans.position.normalized * 5f;
+		racer.currentSpeedKPH = 0f;
+		drive(1.5f, () => false);
+		Assert.Equal(1, ui.brushPastCount);
+
+		RatingDlg r = finish(p, 1);
+		Host.step(3f);
+		Transform[] rows = r.itemPanel.Cast<Transform>().Where(t => t.name != "Item").ToArray();
+		Assert.Equal(new[] { "Perfect Dirft x", "City Break x", "Safe Drive x", "Brush Past x" }, rows.Select(t => text(t, "Lab-ShowItems")));
+		Assert.Equal("290", r.totalScore.text);
+		Assert.Equal(1, achieve(XGameConfigs.MissionType.BrushPast));
+	}
+
+	[Fact]
 	public void aTapSkipsTheCountUpThenRankAndRestartAct()
 	{
 		RaceScene race = load(0);

@@ -52,7 +52,7 @@ public class RaceTests
 		return GameUI.instance.baseUI.Find("Control-Touch/" + name).gameObject;
 	}
 
-	static void hold(string name, bool down)
+	internal static void hold(string name, bool down)
 	{
 		GameObject b = btn(name);
 		if (b.GetComponent<XCarInput>().pressed != down)
@@ -103,7 +103,9 @@ public class RaceTests
 		Assert.True(GameUI.instance.ratingDlg.gameObject.activeSelf);
 		Assert.Equal(p.rankIdx.ToString(), GameUI.instance.ratingDlg.rankIdx.text);
 		Assert.Equal(System.Math.Max(0, 4 - p.rankIdx), activeStars());
-		int score = 30 * new[] { 0, 8, 4, 2, 1 }[p.rankIdx];
+		// 10 more for each brush past, safe drive and broken item on the way
+		GameUI ui = GameUI.instance;
+		int score = 30 * new[] { 0, 8, 4, 2, 1 }[p.rankIdx] + 10 * (ui.brushPastCount + ui.safeDriveCount + ui.cityBreakCount);
 		Assert.Equal(score.ToString(), GameUI.instance.ratingDlg.totalScore.text);
 		Assert.Equal(score, gold() - gold0);
 		// The AI drives the player's car on after the finish.
