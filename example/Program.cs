@@ -18,7 +18,7 @@ public static class Program
 	static Dictionary<string, string> seen = new Dictionary<string, string>();
 	// The messages the garage's buttons send; the rest only the game's code or the SDK's answers send.
 	static string[] buttonMsgs = { "ShowMainMenu", "ShowSelectLevel", "ShowShopDlg", "ShowFreeCoinDlg", "ShowMissionDlg", "ShowSettingDlg",
-		"ShowRankDlg", "ShowLoginRewardDlg", "ShowMaintainTimerDlg" };
+		"ShowRankDlg", "ShowLoginRewardDlg", "ShowMaintainTimerDlg", "ShowNoticeDlg" };
 	static string scene = "";
 
 	public static void Main(string[] args)

@@ -137,6 +137,8 @@ public static class Scenes
 		g.moneyPanel = go("MoneyPanel", c).transform;
 		UISelectLevel lv = g.selectLevel = dlg<UISelectLevel>("SelectLevel", c);
 		lv.levelItems = new List<Transform> { go("Level1", lv.transform).transform, go("Level2", lv.transform).transform };
+		lv.unlockedBigLevel = go("unlockedBigLevel", lv.transform);
+		button("Btn-Unlock", lv.unlockedBigLevel.transform, lv.onUnlock);
 		UISelectMatch sm = g.selectMatch = dlg<UISelectMatch>("SelectMatch", c);
 		sm.uiPicture = add<RawImage>("uiPicture", sm.transform);
 		sm.uiPicture.gameObject.AddComponent<UIFadeImage>().enabled = false;
@@ -149,6 +151,8 @@ public static class Scenes
 		shop.carGiftTg = tab(tabs, "carGiftTg", shop, "onCarGiftTab");
 		for (int i = 1; i <= 5; i++)
 			go("Car" + i, shop.transform.Find("carGiftContent/MatchList/Content")); // the gift packs, named as commonClick reads them
+		for (int i = 1; i <= 8; i++)
+			go("Box " + i, shop.transform.Find("diamondContent")); // the gem packs and gold boxes
 		shop.vipLeftBtn = go("Btn-ArrowL", shop.transform.Find("vipContent"));
 		shop.vipRightBtn = go("Btn-ArrowR", shop.transform.Find("vipContent"));
 		go("VipBuy", shop.transform.Find("vipContent/BG/Btn")); // the VIP button's argument, hidden with it at the top level
@@ -175,7 +179,12 @@ public static class Scenes
 				reward1Num = isCar ? 1 : i % 3 == 1 ? 5 * (i + 1) : 500 * (i + 1), reward2Type = LoginRewardDlg.LoginRewardType.Diamond, reward2Num = 10 * (i + 1) };
 		}
 		g.noticeDlg = dlg<NoticeDlg>("NoticeDlg", c);
-		g.carSaleDlg = dlg<CarSaleDlg>("CarSaleDlg", c);
+		CarSaleDlg cs = g.carSaleDlg = dlg<CarSaleDlg>("CarSaleDlg", c);
+		// each buy button in the panel that updateContent shows for its sale
+		add<Button>("OnlyCar", cs.transform.Find("onlyCarPanel"));
+		add<Button>("TestCar", cs.transform.Find("testDrivePanel"));
+		add<Button>("LevelCar", cs.transform.Find("levelCarPanel"));
+		button("Btn-FreeTrial", cs.transform.Find("ads"), cs.onGetFreeTrialCar);
 		g.maintainTimerDlg = dlg<MaintainTimerDlg>("MaintainTimerDlg", c);
 		g.maintainTimerDlg.maintainProgress = add<UIProgressBar>("maintainProgress", g.maintainTimerDlg.transform);
 		g.maintainTimerDlg.finishBtn = button("finishBtn", g.maintainTimerDlg.transform, g.maintainTimerDlg.onDiamondRepair).transform;
@@ -242,6 +251,7 @@ public static class Scenes
 		add<XCarButtonInput>("BtnBrakeR", k);
 		add<XCarButtonInput>("BtnNitroL", k);
 		// the bonus tips, hidden till the race shows them
+		ui.driftTip = go("driftTip", b, false).GetComponent<RectTransform>();
 		foreach (string n in new[] { "Perfect Nitro", "City Break", "Safe Drive", "Brush Past" })
 			label("Lab", go(n.Replace(" ", "") + "Tip", b, false).transform, n);
 		label("Tilt", b.Find("Control-Option"), "TILT");
@@ -317,6 +327,11 @@ public static class Scenes
 		label("Text", m.payPushTip, "Become a VIP: more coins from every race!");
 		label("Text", m.ratePushTip, "Enjoying the races? Rate us!");
 		label("Text", m.suggestion, "Tell us what to make better");
+		button("Btn-Ok", m.getCarTip, m.onGetCarTipOk);
+		button("Btn-Vip", m.payPushTip, m.goToGetVip);
+		button("Btn-Rate", m.ratePushTip, m.goToRate);
+		button("Btn-NotRate", m.ratePushTip, m.notGoRate);
+		button("Btn-Submit", m.suggestion, m.submitSuggestion);
 	}
 
 	// Transform.Find makes the missing parts of these paths

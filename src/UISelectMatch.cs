@@ -335,9 +335,21 @@ public class UISelectMatch : BaseUI
         }
         else if (cfgMatch.needCarRange != XGameConfigs.CarRange.None && XGameConfigs.instance.cars[LocalDB.curCarIdx].carRangeId != cfgMatch.needCarRange)
         {
-            // A car of another class is offered the level's sale car instead of the race.
-            MsgFacade.sendMsg(MsgFacade.MsgType.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
-            return;
+            // A car of another class: an owned car of the match's class is raced and kept as the
+            // player's car; with none, the level's sale car is offered instead of the race.
+            int ownCarIdx = -1;
+            for (int i = XGameConfigs.instance.cars.Count - 1; i >= 0; i--)
+            {
+                if (XGameConfigs.instance.cars[i].carRangeId == cfgMatch.needCarRange && LocalDB.isCarUnlocked(i))
+                    ownCarIdx = i;
+            }
+            if (ownCarIdx < 0)
+            {
+                MsgFacade.sendMsg(MsgFacade.MsgType.ShowCarSaleDlg, CarSaleDlg.CarSaleFrom.SelectMatch);
+                return;
+            }
+            LocalDB.curCarIdx = ownCarIdx;
+            LocalDB.save();
         }
         UILoading.LoadGameLevel(cfgMatch.scene);
     }

@@ -112,22 +112,24 @@ public class GarageDialogsTests
 	}
 
 	[Fact]
-	public void raceNowOffersTheSaleCarToACarOfAnotherClassAndKeepsABoughtTestCar()
+	public void raceNowRacesAnOwnedCarOfTheMatchsClassElseOffersTheSaleCar()
 	{
 		GarageUI g = garage();
-		// Harbour takes class B cars only: the Falcon (D) is offered the level's sale car.
+		// Harbour takes class B cars only: the Falcon (D), with no class B car owned, is offered
+		// the level's sale car.
 		choose(g, 0, 1).onRaceNow();
 		Host.step(0.5f);
 		Assert.Equal("Garage", Application.loadedLevelName);
 		Assert.True(on(g.carSaleDlg) && on(g.carSaleDlg.onlyCarPanel));
 		Assert.Equal("5000", text(g.carSaleDlg.onlyCarPanel, "PriceAfter"));
-		// The Viper (B), bought after its test drive, is the player's car from then on.
-		g.carSaleDlg.commonClick(button("Btn-NotBuy"));
-		LocalDB.updateCarUnlocked(LocalDB.curCarIdx = 1, true);
+		// Once bought, the Viper (B) races Harbour and is the player's car from then on.
+		LocalDB.updateGold(5000);
+		g.carSaleDlg.commonClick(button("OnlyCar"));
+		Assert.True(LocalDB.isCarUnlocked(1) && LocalDB.curCarIdx == 0);
 		choose(g, 0, 1).onRaceNow();
 		Host.step(0.5f);
 		Assert.Equal("LV1_02_City", Application.loadedLevelName);
-		Assert.Equal(1, LocalDB.curCarIdx);
+		Assert.True(LocalDB.curCarIdx == 1 && PlayerPrefs.GetInt("curCarIdx", 0) == 1 && gold() == 0f);
 	}
 
 	[Fact]
