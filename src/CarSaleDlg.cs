@@ -33,7 +33,7 @@ public class CarSaleDlg : BaseUI
         onlyCarPanel.gameObject.SetActive(false);
         testDrivePanel.gameObject.SetActive(false);
         levelCarPanel.gameObject.SetActive(false);
-        trans.Find("ads").gameObject.SetActive(false);
+        transform.Find("ads").gameObject.SetActive(false);
 
         // Stays 0 when vipLv is negative, so the price is then not scaled.
         float carBuyOff = 0f;
@@ -54,7 +54,7 @@ public class CarSaleDlg : BaseUI
 
 
 
-                trans.Find("ads").gameObject.SetActive(false);
+                transform.Find("ads").gameObject.SetActive(false);
 
 
                 curCarIdx = carIdx;

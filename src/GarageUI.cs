@@ -131,7 +131,6 @@ public class GarageUI : MonoBehaviour,MsgMediator {
 			noticeDlg.show(action);
 			break;
 		case MsgFacade.MsgType.ShowCarSaleDlg:
-			// show first: it sets the trans that updateContent looks in.
 			carSaleDlg.show(action);
 			carSaleDlg.updateContent((CarSaleDlg.CarSaleFrom)body);
 			break;

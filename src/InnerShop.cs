@@ -103,8 +103,10 @@ public class InnerShop : BasePopupUI
 	void showLackToast()
 	{
 		// Android-only bridge: calls showToast on the current Java activity.
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		jo.Call("showToast", new object[1]{ "Lack of GEM!"});
+		using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+		{
+			jo.Call("showToast", new object[1]{ "Lack of GEM!"});
+		}
 	}
 }

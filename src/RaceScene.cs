@@ -514,9 +514,9 @@ public class RaceScene : MonoBehaviour
 				if (checkReverInterval > 10)
 				{
 					checkReverInterval = 0;
-					// Leaving reverse needs an angle under 101°, while entering it needs one over
-					// 99°. The overlap keeps the warning from flickering near 100°.
-					if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(num)) < 101f)
+					// Leaving reverse needs an angle under 99°, while entering it needs one over
+					// 101°. The gap keeps the warning from flickering near 100°.
+					if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(num)) < 99f)
 					{
 						reverseDir = false;
 						GameUI.instance.updateReverseState(false);
@@ -541,7 +541,7 @@ public class RaceScene : MonoBehaviour
 			if (checkReverInterval > 10)
 			{
 				checkReverInterval = 0;
-				if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(playerCarEngine.curTargetIdx)) > 99f)
+				if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(playerCarEngine.curTargetIdx)) > 101f)
 				{
 					reverseDir = true;
 					GameUI.instance.updateReverseState(true);
@@ -903,9 +903,9 @@ public class RaceScene : MonoBehaviour
 	/// </summary>
 	private float calcVsCarDis(XCarController front, XCarController back)
 	{
-		// Whenever a front car is tracked, the cached player gap is returned, negated, and the
-		// front and back arguments are not used.
-		if (this.frontCar != null)
+		// For the player and the car tracked ahead of it, the cached player gap is returned,
+		// negated.
+		if (this.frontCar != null && front == this.frontCar && back == this.playerCarEngine)
 		{
 			return -this.frontDis;
 		}

@@ -64,9 +64,9 @@ public class RatingDlg : BasePopupUI
         {
             Go.killAllTweensWithTarget(totalScore);
             totalScore.text = totalScoreNum.ToString();
-            // The coin label is set to the score without the VIP bonus, so skipping can show fewer
-            // coins than were granted.
-            totalCoin.text = totalScore.text;
+            // The coin label gets the VIP bonus, as granted in init.
+            float vipExtraReward = LocalDB.vipLv >= 0 ? XGlobal.instance.vipSet[LocalDB.vipLv].levelReward : 0;
+            totalCoin.text = ((int)(totalScoreNum * (1 + vipExtraReward))).ToString();
             for (int i = 0; i < tipItems.Count; i++)
             {
                 Go.killAllTweensWithTarget(tipItems[i]);

@@ -403,8 +403,10 @@ public class ShopDlg : BasePopupUI
     /// </summary>
     public void ShowLackToast()
     {
-        AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
-        activity.Call("showToast", "Lack of GEM!");
+        using (AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            activity.Call("showToast", "Lack of GEM!");
+        }
     }
 }

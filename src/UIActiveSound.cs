@@ -16,7 +16,8 @@ public class UIActiveSound : MonoBehaviour {
         {
             if (delayTime > 0)
             {
-                DelayInvoke.delayDo(() => 
+                // Run on this object, so hiding it stops the wait with it.
+                StartCoroutine(DelayInvoke.start(() => 
                 {
                     // The sound is skipped if the component was disabled during the delay.
                     if (enabled)
@@ -24,7 +25,7 @@ public class UIActiveSound : MonoBehaviour {
                         randSoundIdx = Random.Range(0, activeSoundNames.Length);
                         AudioPlayer.instance.playSound(activeSoundNames[randSoundIdx]);
                     }
-                }, delayTime);
+                }, delayTime));
             }
             else
             {

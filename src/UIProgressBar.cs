@@ -106,6 +106,11 @@ public class UIProgressBar : MonoBehaviour
     /// </summary>
     public void setValueNoTween(float value,bool updateColor=false)
     {
+        // A tween still running from the Value setter would move the bar on from its old width.
+        if (co != null)
+        {
+            StopCoroutine(co);
+        }
         progValue = Mathf.Clamp(value, 0, maxValue_);
         progSize =  valueToSize(progValue);
 

@@ -208,8 +208,12 @@ public class UpgradeCarDlg : BasePopupUI
 
             updateLabs();
 
-            // Only the top speed panel is tweened here, and its handler hides all four effects.
+            // Only the top speed panel is tweened here, and its handler hides all four effects;
+            // a single upgrade's timer still running on another panel is stopped too.
             Go.killAllTweensWithTarget(topSpeedPanel);
+            Go.killAllTweensWithTarget(accPanel);
+            Go.killAllTweensWithTarget(nosSpeedPanel);
+            Go.killAllTweensWithTarget(handlePanel);
 
             topSpeedPanel.Find("upgrade").gameObject.SetActive(false);
             accPanel.Find("upgrade").gameObject.SetActive(false);

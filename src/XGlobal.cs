@@ -279,15 +279,11 @@ public class XGlobal : MonoBehaviour
 	private string[] tips;
 
 	/// <summary>
-	/// Subscribes to notifications and initialises the SDK and LocalDB before the duplicate check,
-	/// so a second copy still runs these calls and subscribes its handler before it is destroyed.
+	/// Only the first copy subscribes to notifications and initialises the SDK and LocalDB, so a
+	/// second copy neither reloads the saved data over the live values nor stays subscribed.
 	/// </summary>
 	private void Awake()
 	{
-		RiseSdkListener.OnReceiveNotificationData += onReceiveNotificationData;
-		RiseSdk.Instance.Init();
-		LocalDB.init();
-
 		if (instance != null)//如果已经存在该对象，则记录警告信息并删除该对象（禁止多个该对象同时存在）
 		{
 			Debug.LogWarning ("Already has XGlobal object.");
@@ -295,6 +291,10 @@ public class XGlobal : MonoBehaviour
 		}
 		else
 		{
+			RiseSdkListener.OnReceiveNotificationData += onReceiveNotificationData;
+			RiseSdk.Instance.Init();
+			LocalDB.init();
+
 			instance = this;
 
 			DontDestroyOnLoad(gameObject);//加载新关卡时该对象不会被销毁
@@ -646,8 +646,8 @@ public class XGlobal : MonoBehaviour
 
 			curPerformance += XGameConfigs.instance.topSpeedPerLevel * lv;
 			// With base 100, topSpeedPerLevel 2, accPerLevel 1, nos and handle 0, level 5 gives
-			// 100 + 10 + (3 - 1) * 5 = 120.
-			curPerformance += (3f - XGameConfigs.instance.accPerLevel) * lv;
+			// 100 + 10 + 3 * 1 * 5 = 125.
+			curPerformance += 3 * XGameConfigs.instance.accPerLevel * lv;
 			curPerformance += 3 * XGameConfigs.instance.nosSpeedPerLevel * lv;
 			curPerformance += 3 * XGameConfigs.instance.handlePerLevel * lv;
 
@@ -845,13 +845,14 @@ public class XGlobal : MonoBehaviour
 		curFreeColorCarIdx = -1;
 		curFreeColorIdx = -1;
 		curFreeTrialCarIdx = -1;
-		curFreeColorCarIdx = -1;
+		curFreeWheelIdx = -1;
 		curFreeTailIdx = -1;
 
 		RiseSdkListener.OnRewardAdEvent -= onFreeGoldSuccess;
 		RiseSdkListener.OnRewardAdEvent -= onFreeDiamondSuccess;
 		RiseSdkListener.OnRewardAdEvent -= onFreeRepairSuccess;
 		RiseSdkListener.OnRewardAdEvent -= onFreeColorSuccess;
+		RiseSdkListener.OnRewardAdEvent -= onFreeWheelSuccess;
 		RiseSdkListener.OnRewardAdEvent -= onFreeTrialCarSuccess;
 		RiseSdkListener.OnRewardAdEvent -= onFreeTailSuccess;
 	}

@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in: the Android bridge (logs the Java call it would make on the phone).
 namespace UnityEngine
 {
-	public class AndroidJavaObject
+	public class AndroidJavaObject : System.IDisposable
 	{
 		public string javaName;
 
@@ -11,6 +11,9 @@ namespace UnityEngine
 		{
 			EngineHost.Host.log("android: " + javaName + "." + methodName + "(" + string.Join(", ", args) + ")");
 		}
+
+		// On the phone this frees the Java reference; here there is none to free.
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

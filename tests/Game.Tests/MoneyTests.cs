@@ -148,6 +148,8 @@ public class MoneyTests
 		}
 		Assert.False(u.fullBtn.gameObject.activeSelf);
 		Assert.True(LocalDB.isCarFullLv(0) && XGlobal.instance.isCarUpgradeFull(0));
+		// Each level adds the top speed step and three of each other step: 5 - 0.3 + 3 + 0.6.
+		Assert.Equal(4, XGlobal.instance.getCarPerformanceLevel(0, XGlobal.instance.getCarBasePerformance(0) + 33f));
 		u.onNext();
 		Host.step(0.5f);
 		Assert.Equal("Garage", Application.loadedLevelName);
