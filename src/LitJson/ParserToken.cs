@@ -1,4 +1,4 @@
-namespace LitJsonX
+namespace LitJson
 {
     internal enum ParserToken
     {

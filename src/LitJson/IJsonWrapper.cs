@@ -1,8 +1,7 @@
 using System.Collections;
 using System.Collections.Specialized;
-using LitJson;
 
-namespace LitJsonX
+namespace LitJson
 {
     /// <summary>
     /// A JSON value that can act as a list or an ordered dictionary. The Is* flags tell which typed

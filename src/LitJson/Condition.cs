@@ -1,4 +1,4 @@
-namespace LitJsonX
+namespace LitJson
 {
     /// <summary>
     /// Context states used while writing JSON.

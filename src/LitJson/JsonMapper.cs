@@ -1,9 +1,8 @@
 using System;
 using System.Reflection;
-using LitJson;
 
 
-namespace LitJsonX
+namespace LitJson
 {
     /// <summary>
     /// One mapped member. IsField shows whether Info is a field or a property.

@@ -1,7 +1,7 @@
 using System;
 
 
-namespace LitJsonX
+namespace LitJson
 {
     /// <summary>
     /// Tokens a reader reports while moving through JSON.

@@ -1,4 +1,4 @@
-namespace LitJsonX
+namespace LitJson
 {
     /// <summary>
     /// JSON value kinds. None means no kind has been set.
