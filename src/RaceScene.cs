@@ -157,8 +157,8 @@ public class RaceScene : MonoBehaviour
 		// the car. The player therefore always starts by aiming forward.
 		playerCarEngine.curTargetIdx = roadSystem.GetNearestPathNode(playerCarEngine.trans.position, 3f);
 		checkPlayerTargetNode();
-		Transform transform = roadSystem.pathNodes[playerCarEngine.curTargetIdx];
-		if (playerCarEngine.trans.InverseTransformPoint(transform.position).z < 0f)
+		Transform targetNode = roadSystem.pathNodes[playerCarEngine.curTargetIdx];
+		if (playerCarEngine.trans.InverseTransformPoint(targetNode.position).z < 0f)
 		{
 			playerCarEngine.curTargetIdx = roadSystem.GetNextIndex(playerCarEngine.curTargetIdx);
 		}
@@ -201,7 +201,7 @@ public class RaceScene : MonoBehaviour
 		}
 		checkPlayerTargetNode();
 		// The ranking is re-sorted about five times a second instead of every frame.
-		if (sortInterval > 0.2f)
+		if (sortInterval > XGlobal.XReadOnly.SORT_CAR_INTERVAL)
 		{
 			sortInterval = 0f;
 			checkRankIdx();
@@ -278,11 +278,11 @@ public class RaceScene : MonoBehaviour
 
 	private void synchAllCarsDetectList()
 	{
-		for (int num = this.playerCarEngine.curLapDetectList.Count - 1; num >= 0; num--)
+		for (int i = this.playerCarEngine.curLapDetectList.Count - 1; i >= 0; i--)
 		{
-			for (int num2 = this.rankedCars.Length - 1; num2 >= 0; num2--)
+			for (int j = this.rankedCars.Length - 1; j >= 0; j--)
 			{
-				this.rankedCars[num2].addDetectedPoint(this.playerCarEngine.curLapDetectList[num]);
+				this.rankedCars[j].addDetectedPoint(this.playerCarEngine.curLapDetectList[i]);
 			}
 		}
 	}
@@ -305,7 +305,7 @@ public class RaceScene : MonoBehaviour
 		car.topSpeedKPH = data.TopSpeed;
 		// Acc is treated as seconds to reach 27.78 m/s, which is 100 km/h. For example, Acc 5
 		// gives 5.556 m/s².
-		car.maxAcceleration = 27.78f / data.Acc;
+		car.maxAcceleration = XGlobal.XReadOnly.KMH2Acc / data.Acc;
 		car.maxSteerAngle = data.Handle;
 		car.nitroAddMaxSpeed = data.NosSpeed;
 	}
@@ -331,40 +331,38 @@ public class RaceScene : MonoBehaviour
 			playerCarEngine.bodyRenderer.material.mainTexture = XGameConfigs.instance.cars[curCarIdx].bodyNormalTex;
 			playerCarEngine.bodyRenderer.material.color = carData.color;
 		}
-		var tempTransform = initRaceCarWheelandTail(
+		var wheels = initRaceCarWheelandTail(
 			LocalDB.getCarCurSTATE(curCarIdx, LocalDB.UpStateCar.WHEEL),
 			LocalDB.getCarCurSTATE(curCarIdx, LocalDB.UpStateCar.TAIL),
 			playerCarEngine.gameObject);
 
-		if (tempTransform != null)
+		if (wheels != null)
 		{
-			playerCarEngine.GetComponent<XCarController>().wheelFL = tempTransform.Find("Wheel_L");
-			playerCarEngine.GetComponent<XCarController>().wheelFR = tempTransform.Find("Wheel_R");
-			playerCarEngine.GetComponent<XCarController>().wheelRL = tempTransform.Find("Wheel_Back_L");
-			playerCarEngine.GetComponent<XCarController>().wheelRR = tempTransform.Find("Wheel_Back_R");
+			playerCarEngine.wheelFL = wheels.Find("Wheel_L");
+			playerCarEngine.wheelFR = wheels.Find("Wheel_R");
+			playerCarEngine.wheelRL = wheels.Find("Wheel_Back_L");
+			playerCarEngine.wheelRR = wheels.Find("Wheel_Back_R");
 		}
 
 		playerCarEngine.enabled = true;
 		playerCarEngine.autoGas = false;
 		playerCarEngine.nightLightOn = isNight;
 		playerCarEngine.isAI = false;
-		var ai = playerCarEngine.GetComponent<XAICar>();
-		ai.enabled = false;
+		playerCarEngine.GetComponent<XAICar>().enabled = false;
 		playerCarEngine.gameObject.AddComponent<XPlayerCar>();
 		AssignCarArguments(playerCarEngine, carData);
 	}
 
 	private void generateAiRacers()
 	{
-		Transform transform = null;
+		Transform startPoint = null;
 		var list = new List<int>();
 	
-		int num = roadSystem.startingPoints.Length;
-		for (int i = 0; i < num; i++)
+		int startPointCount = roadSystem.startingPoints.Length;
+		for (int i = 0; i < startPointCount; i++)
 		{
 			list.Add(i);
 		}
-		num = XGlobal.instance.carColors.Length;
 		// The player's start slot is taken out of the pool so no AI car spawns on top of the
 		// player.
 		list.Remove(XGlobal.instance.curCfgMatch.playerStartIdx);
@@ -373,8 +371,8 @@ public class RaceScene : MonoBehaviour
 		XAICar xAICar = null;
 		int index = 0;
 		int j = 0;
-		int num2 = racers.Length;
-		while (j < num2)
+		int racerCount = racers.Length;
+		while (j < racerCount)
 		{
 			// With more racers than free start points, the extra racers are skipped, and their
 			// aiCtrlList slots stay null.
@@ -385,16 +383,16 @@ public class RaceScene : MonoBehaviour
 			}
 			index = UnityEngine.Random.Range(0, list.Count);
 			// A lone rival always takes the last free start point instead of a random one.
-			if (num2 == 1)
+			if (racerCount == 1)
 			{
 				index = list.Count - 1;
 			}
-			transform = roadSystem.startingPoints[list[index]];
+			startPoint = roadSystem.startingPoints[list[index]];
 			list.RemoveAt(index);
 
-			GameObject prefab = XUtils.Tools.Instantiate(XGameConfigs.instance.cars[racers[j].carIndex].lowpoly, null, transform.position);
+			GameObject prefab = XUtils.Tools.Instantiate(XGameConfigs.instance.cars[racers[j].carIndex].lowpoly, null, startPoint.position);
 			XUser.CarData tempData = new XUser.CarData(racers[j]);
-			prefab.transform.rotation = transform.rotation;
+			prefab.transform.rotation = startPoint.rotation;
 			
 			//赋予AI车身颜色以及给车身装配贴图
 			xCarController = prefab.GetComponent<XCarController>();
@@ -420,7 +418,7 @@ public class RaceScene : MonoBehaviour
 	private void generateObstacleAi()
 	{
 		XGameConfigs.Match curCfgMatch = XGlobal.instance.curCfgMatch;
-		int num = curCfgMatch.obstacleAiCars.Length;
+		int obstacleCount = curCfgMatch.obstacleAiCars.Length;
 		List<int> list = new List<int>();
 		for (int i = obstacleAiCarPoints.childCount - 1; i >= 0; i--)
 		{
@@ -429,15 +427,15 @@ public class RaceScene : MonoBehaviour
 		int index = 0;
 		XCarController xCarController = null;
 		XAICar xAICar = null;
-		int num2 = XGamePrefabs.instance.obstacleAiCar.Length;
+		int prefabCount = XGamePrefabs.instance.obstacleAiCar.Length;
 		XGameConfigs.ObstacleAiCarSet obstacleAiCarSet = null;
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < obstacleCount; j++)
 		{
 			if (list.Count > 0)
 			{
 				obstacleAiCarSet = curCfgMatch.obstacleAiCars[j];
 				index = list[UnityEngine.Random.Range(0, list.Count)];
-				GameObject prefab = XUtils.Tools.Instantiate(XGamePrefabs.instance.obstacleAiCar[UnityEngine.Random.Range(0, num2)], null, obstacleAiCarPoints.GetChild(index).position); 
+				GameObject prefab = XUtils.Tools.Instantiate(XGamePrefabs.instance.obstacleAiCar[UnityEngine.Random.Range(0, prefabCount)], null, obstacleAiCarPoints.GetChild(index).position); 
 				prefab.transform.eulerAngles = Vector3.zero;
 				xCarController = prefab.GetComponent<XCarController>();
 				xCarController.nightLightOn = isNight;
@@ -460,32 +458,32 @@ public class RaceScene : MonoBehaviour
 		{
 			return;
 		}
-		Transform transform= XCarCamera.instance.transform;
-		Go.killAllTweensWithTarget(transform);
-		Transform transform2 = null;
+		Transform camTrans = XCarCamera.instance.transform;
+		Go.killAllTweensWithTarget(camTrans);
+		Transform lookAtTarget = null;
 		if (startCamPath.lookAtType[camIndex] == GoLookAtType.TargetTransform && camIndex < startCamPath.lookAtTarget.Length)
 		{
-			transform2 = startCamPath.lookAtTarget[camIndex];
+			lookAtTarget = startCamPath.lookAtTarget[camIndex];
 		}
-		Go.to(transform, 2f, new GoTweenConfig().positionPath(new GoSpline(startCamPath.pathSet[camIndex].path, false), false, startCamPath.lookAtType[camIndex], transform2));
+		Go.to(camTrans, 2f, new GoTweenConfig().positionPath(new GoSpline(startCamPath.pathSet[camIndex].path, false), false, startCamPath.lookAtType[camIndex], lookAtTarget));
 	}
 
 	private void checkPlayerTargetNode()
 	{
 		checkReverInterval++;
-		Transform transform = roadSystem.pathNodes[playerCarEngine.curTargetIdx];
+		Transform targetNode = roadSystem.pathNodes[playerCarEngine.curTargetIdx];
 		if (reverseDir)
 		{
-			int num = -1;
+			int nearestNode = -1;
 			// A floating car searches a wider 20-unit radius for its nearest node, since it may be
 			// far from the road.
 			if (playerCarEngine.floating)
 			{
-				num = roadSystem.GetNearestPathNode(playerCarEngine.trans.position, 20f);
+				nearestNode = roadSystem.GetNearestPathNode(playerCarEngine.trans.position, 20f);
 			}
 			else
 			{
-				num = roadSystem.GetNearestPathNode(playerCarEngine.trans.position, 3f);
+				nearestNode = roadSystem.GetNearestPathNode(playerCarEngine.trans.position, 3f);
 			}
 			reverseTime++;
 			// The counter rises once per frame, so the reset comes after about 200 frames of
@@ -495,32 +493,32 @@ public class RaceScene : MonoBehaviour
 				playerCarEngine.resetCar();
 				reverseDir = false;
 				GameUI.instance.updateReverseState(false);
-				if (num >= 0)
+				if (nearestNode >= 0)
 				{
-					playerCarEngine.addDetectedPoint(num);
+					playerCarEngine.addDetectedPoint(nearestNode);
 				}
 				AudioPlayer.instance.stopSound(XGlobal.GameSound.sfx_countdown_warning_loop.ToString());
 			}
-			else if (num >= 0)
+			else if (nearestNode >= 0)
 			{
 				// A nearest node lying behind the car while it faces the wrong way is un-detected
 				// and becomes the target again. This keeps driving backwards from earning
 				// progress.
-				if (playerCarEngine.trans.InverseTransformPoint(roadSystem.pathNodes[num].position).z < 0f)
+				if (playerCarEngine.trans.InverseTransformPoint(roadSystem.pathNodes[nearestNode].position).z < 0f)
 				{
-					playerCarEngine.removeDetectedPoint(num);
-					playerCarEngine.curTargetIdx = num;
+					playerCarEngine.removeDetectedPoint(nearestNode);
+					playerCarEngine.curTargetIdx = nearestNode;
 				}
-				if (checkReverInterval > 10)
+				if (checkReverInterval > CHECK_REVERSE_INTERVAL)
 				{
 					checkReverInterval = 0;
 					// Leaving reverse needs an angle under 99°, while entering it needs one over
 					// 101°. The gap keeps the warning from flickering near 100°.
-					if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(num)) < 99f)
+					if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(nearestNode)) < 99f)
 					{
 						reverseDir = false;
 						GameUI.instance.updateReverseState(false);
-						playerCarEngine.addDetectedPoint(num);
+						playerCarEngine.addDetectedPoint(nearestNode);
 						AudioPlayer.instance.stopSound(XGlobal.GameSound.sfx_countdown_warning_loop.ToString());
 					}
 				}
@@ -531,14 +529,14 @@ public class RaceScene : MonoBehaviour
 			reverseTime = 0;
 			// Reaching within pathNodeDetectDistance of the target node records it and moves the
 			// target on one node.
-			if ((transform.position - playerCarEngine.trans.position).sqrMagnitude < sqrDetectDis)
+			if ((targetNode.position - playerCarEngine.trans.position).sqrMagnitude < sqrDetectDis)
 			{
 				playerCarEngine.addDetectedPoint(playerCarEngine.curTargetIdx);
 				playerCarEngine.curTargetIdx = roadSystem.GetNextIndex(playerCarEngine.curTargetIdx);
-				transform = roadSystem.pathNodes[playerCarEngine.curTargetIdx];
+				targetNode = roadSystem.pathNodes[playerCarEngine.curTargetIdx];
 			}
 			// The heading is checked only on every 11th call, to cut per-frame work and flicker.
-			if (checkReverInterval > 10)
+			if (checkReverInterval > CHECK_REVERSE_INTERVAL)
 			{
 				checkReverInterval = 0;
 				if (Vector3.Angle(playerCarEngine.trans.forward, roadSystem.GetPathNodeDirection(playerCarEngine.curTargetIdx)) > 101f)
@@ -560,9 +558,9 @@ public class RaceScene : MonoBehaviour
 		// Sorts rankedCars in place, so the array order itself is the standing. Ranks are 1-based,
 		// so the car in slot 0 gets rank 1.
 		sortCar(rankedCars);
-		for (int num = this.rankedCars.Length - 1; num >= 0; num--)
+		for (int i = this.rankedCars.Length - 1; i >= 0; i--)
 		{
-			this.rankedCars[num].updateRankIdx(num + 1);
+			this.rankedCars[i].updateRankIdx(i + 1);
 		}
 		if (this.playerCarEngine.rankIdx > 1)
 		{
@@ -584,88 +582,88 @@ public class RaceScene : MonoBehaviour
 
 	private void sortCar(XCarController[] carList)
 	{
-		XCarController xCarController = null;
+		XCarController car = null;
 		int i = 0;
-		int num = carList.Length;
-		while (i < num)
+		int count = carList.Length;
+		while (i < count)
 		{
-			xCarController = carList[i];
+			car = carList[i];
 			// Only squared distances are compared, so the square root is skipped; the float is
 			// truncated to int, so two cars whose squared gaps differ by less than 1 can tie here.
-			rankedCarsTargetDis[i] = (int)Vector3.SqrMagnitude(xCarController.trans.position - roadSystem.pathNodes[xCarController.curTargetIdx].position);
+			rankedCarsTargetDis[i] = (int)Vector3.SqrMagnitude(car.trans.position - roadSystem.pathNodes[car.curTargetIdx].position);
 			i++;
 		}
-		int num2 = 0;
-		int num3 = 0;
-		XCarController xCarController2 = null;
-		bool flag = false;
-		int num4 = 0;
-		int num5 = 0;
-		int num6 = 0;
-		int num7 = 0;
-		int num8 = 0;
-		int num9 = 0;
+		int k = 0;
+		int swapDis = 0;
+		XCarController other = null;
+		bool swap = false;
+		int totalDetected = 0;
+		int lapDetected = 0;
+		int otherTotalDetected = 0;
+		int otherLapDetected = 0;
+		int lap = 0;
+		int otherLap = 0;
 		// Exchange sort over all pairs: for each slot j every later car is compared and swapped
 		// in, so slot 0 ends as the leader. It is O(n²), but n is the racer count plus one.
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < count; j++)
 		{
-			num2 = j + 1;
-			while (num2 < num)
+			k = j + 1;
+			while (k < count)
 			{
-				flag = false;
-				xCarController = carList[j];
-				xCarController2 = carList[num2];
+				swap = false;
+				car = carList[j];
+				other = carList[k];
 				// Eliminated cars always sort behind cars still racing. When both are eliminated,
 				// they still go through the progress comparison below.
-				if (xCarController.eliminated && !xCarController2.eliminated)
+				if (car.eliminated && !other.eliminated)
 				{
-					flag = true;
+					swap = true;
 				}
-				else if (!xCarController2.eliminated || xCarController.eliminated)
+				else if (!other.eliminated || car.eliminated)
 				{
-					num8 = xCarController.getCurLap();
-					num9 = xCarController2.getCurLap();
-					if (num8 < num9)
+					lap = car.getCurLap();
+					otherLap = other.getCurLap();
+					if (lap < otherLap)
 					{
-						flag = true;
+						swap = true;
 					}
-					else if (num8 == num9)
+					else if (lap == otherLap)
 					{
-						num4 = xCarController.totalLapDetectList.Count;
-						num6 = xCarController2.totalLapDetectList.Count;
-						if (num4 < num6)
+						totalDetected = car.totalLapDetectList.Count;
+						otherTotalDetected = other.totalLapDetectList.Count;
+						if (totalDetected < otherTotalDetected)
 						{
-							flag = true;
+							swap = true;
 						}
-						else if (num4 == num6)
+						else if (totalDetected == otherTotalDetected)
 						{
-							num5 = xCarController.curLapDetectList.Count;
-							num7 = xCarController2.curLapDetectList.Count;
-							if (num5 < num7)
+							lapDetected = car.curLapDetectList.Count;
+							otherLapDetected = other.curLapDetectList.Count;
+							if (lapDetected < otherLapDetected)
 							{
-								flag = true;
+								swap = true;
 							}
-							else if (num5 == num7)
+							else if (lapDetected == otherLapDetected)
 							{
 								// With the same target node, the car closer to that node is ahead,
 								// so the larger squared distance swaps back.
-								if (xCarController.curTargetIdx == xCarController2.curTargetIdx)
+								if (car.curTargetIdx == other.curTargetIdx)
 								{
-									if (rankedCarsTargetDis[j] > rankedCarsTargetDis[num2])
+									if (rankedCarsTargetDis[j] > rankedCarsTargetDis[k])
 									{
-										flag = true;
+										swap = true;
 									}
 								}
 								else if (roadSystem.antiClockwise)
 								{
-									if (xCarController.curTargetIdx > xCarController2.curTargetIdx)
+									if (car.curTargetIdx > other.curTargetIdx)
 									{
-										flag = true;
+										swap = true;
 									}
 								}
-								else if (xCarController.curTargetIdx < xCarController2.curTargetIdx)
+								else if (car.curTargetIdx < other.curTargetIdx)
 								{
-									flag = true;
+									swap = true;
 								}
 							}
 						}
@@ -673,27 +671,27 @@ public class RaceScene : MonoBehaviour
 				}
 				// rankedCarsTargetDis is swapped in step with carList so each distance stays
 				// paired with its car for the later comparisons.
-				if (flag)
+				if (swap)
 				{
-					carList[j] = xCarController2;
-					carList[num2] = xCarController;
-					num3 = rankedCarsTargetDis[j];
-					rankedCarsTargetDis[j] = rankedCarsTargetDis[num2];
-					rankedCarsTargetDis[num2] = num3;
+					carList[j] = other;
+					carList[k] = car;
+					swapDis = rankedCarsTargetDis[j];
+					rankedCarsTargetDis[j] = rankedCarsTargetDis[k];
+					rankedCarsTargetDis[k] = swapDis;
 				}
-				num2++;
+				k++;
 			}
 		}
 	}
 
 	public int getRacerCount()
 	{
-		int num = aiCarList.Length + 1;
+		int count = aiCarList.Length + 1;
 		if (XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.Elimination)
 		{
-			num -= eliminatedCars.Count;
+			count -= eliminatedCars.Count;
 		}
-		return num;
+		return count;
 	}
 
 	public XCarController[] getAllRankedRacers()
@@ -716,48 +714,48 @@ public class RaceScene : MonoBehaviour
 
 	private float calcFrontCarDis()
 	{
-		float num = 0f;
+		float dis = 0f;
 		// Laps the car ahead leads by. Each one adds a full spline length at the end: with a
 		// one-lap lead on a 1000-unit spline, 1000 is added to the gap measured along the track.
-		int num2 = frontCar.getCurLap() - playerCarEngine.getCurLap();
-		int count = playerCarEngine.curLapDetectList.Count;
-		int count2 = frontCar.curLapDetectList.Count;
+		int lapLead = frontCar.getCurLap() - playerCarEngine.getCurLap();
+		int playerDetectCount = playerCarEngine.curLapDetectList.Count;
+		int frontDetectCount = frontCar.curLapDetectList.Count;
 		// The last detected node is taken from this lap's list, or from the race-long list when no
 		// node has been detected yet this lap. If both lists are empty, the index stays 0.
 		if (roadSystem.antiClockwise)
 		{
-			int num3 = count;
-			if (num3 > 0)
+			int playerNode = playerDetectCount;
+			if (playerNode > 0)
 			{
-				num3 = playerCarEngine.curLapDetectList[num3 - 1];
+				playerNode = playerCarEngine.curLapDetectList[playerNode - 1];
 			}
 			else if (playerCarEngine.totalLapDetectList.Count > 0)
 			{
-				num3 = playerCarEngine.totalLapDetectList[playerCarEngine.totalLapDetectList.Count - 1];
+				playerNode = playerCarEngine.totalLapDetectList[playerCarEngine.totalLapDetectList.Count - 1];
 			}
-			int num4 = count2;
-			if (num4 > 0)
+			int frontNode = frontDetectCount;
+			if (frontNode > 0)
 			{
-				num4 = frontCar.curLapDetectList[num4 - 1];
+				frontNode = frontCar.curLapDetectList[frontNode - 1];
 			}
 			else if (frontCar.totalLapDetectList.Count > 0)
 			{
-				num4 = frontCar.totalLapDetectList[frontCar.totalLapDetectList.Count - 1];
+				frontNode = frontCar.totalLapDetectList[frontCar.totalLapDetectList.Count - 1];
 			}
 			// The front car is a lap up, but the player has detected more nodes this lap. The
 			// track distance is worked out as a negative value, so that together with the added
 			// lap length it gives the real remaining gap.
-			if (num2 > 0 && count > count2)
+			if (lapLead > 0 && playerDetectCount > frontDetectCount)
 			{
-				if (num3 == num4)
+				if (playerNode == frontNode)
 				{
-					num = roadSystem.getSplineLength();
+					dis = roadSystem.getSplineLength();
 				}
-				else if (num3 < num4)
+				else if (playerNode < frontNode)
 				{
 					// Walks node by node from the player's node to the front car's node, wrapping
 					// past the last node to node 0, and adds up the segment lengths.
-					for (int i = num3; i != num4; i++)
+					for (int i = playerNode; i != frontNode; i++)
 					{
 						if (i >= pathNodesCount)
 						{
@@ -765,27 +763,27 @@ public class RaceScene : MonoBehaviour
 						}
 						if (i + 1 >= pathNodesCount)
 						{
-							num += Vector3.Magnitude(roadSystem.pathNodes[i].position - roadSystem.pathNodes[0].position);
+							dis += Vector3.Magnitude(roadSystem.pathNodes[i].position - roadSystem.pathNodes[0].position);
 						}
 						else
 						{
-							num += Vector3.Magnitude(roadSystem.pathNodes[i].position - roadSystem.pathNodes[i + 1].position);
+							dis += Vector3.Magnitude(roadSystem.pathNodes[i].position - roadSystem.pathNodes[i + 1].position);
 						}
 					}
 				}
-				num += Vector3.Magnitude(playerCarEngine.trans.position - roadSystem.pathNodes[num3].position);
-				num -= Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[num4].position);
-				num = -num;
+				dis += Vector3.Magnitude(playerCarEngine.trans.position - roadSystem.pathNodes[playerNode].position);
+				dis -= Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[frontNode].position);
+				dis = -dis;
 			}
-			else if (num3 - num4 < pathNodesCount * 0.3f)
+			else if (playerNode - frontNode < pathNodesCount * 0.3f)
 			{
-				num = Vector3.Magnitude(playerCarEngine.trans.position - frontCar.trans.position);
+				dis = Vector3.Magnitude(playerCarEngine.trans.position - frontCar.trans.position);
 			}
-			else if (num3 > num4)
+			else if (playerNode > frontNode)
 			{
 				// The loop runs until the index equals the front car's node. The wrap check is
 				// what keeps it inside the array when it passes node 0.
-				for (int j = num3; j != num4; j--)
+				for (int j = playerNode; j != frontNode; j--)
 				{
 					if (j < 0)
 					{
@@ -793,45 +791,45 @@ public class RaceScene : MonoBehaviour
 					}
 					if (j - 1 < 0)
 					{
-						num += Vector3.Magnitude(roadSystem.pathNodes[j].position - roadSystem.pathNodes[pathNodesCount - 1].position);
+						dis += Vector3.Magnitude(roadSystem.pathNodes[j].position - roadSystem.pathNodes[pathNodesCount - 1].position);
 					}
 					else
 					{
-						num += Vector3.Magnitude(roadSystem.pathNodes[j].position - roadSystem.pathNodes[j - 1].position);
+						dis += Vector3.Magnitude(roadSystem.pathNodes[j].position - roadSystem.pathNodes[j - 1].position);
 					}
 				}
-				num += Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[num4].position);
+				dis += Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[frontNode].position);
 			}
 		}
 		else
 		{
-			int num5 = 0;
-			if (count > 0)
+			int playerNode = 0;
+			if (playerDetectCount > 0)
 			{
-				num5 = playerCarEngine.curLapDetectList[count - 1];
+				playerNode = playerCarEngine.curLapDetectList[playerDetectCount - 1];
 			}
 			else if (playerCarEngine.totalLapDetectList.Count > 0)
 			{
-				num5 = playerCarEngine.totalLapDetectList[playerCarEngine.totalLapDetectList.Count - 1];
+				playerNode = playerCarEngine.totalLapDetectList[playerCarEngine.totalLapDetectList.Count - 1];
 			}
-			int num6 = 0;
-			if (count2 > 0)
+			int frontNode = 0;
+			if (frontDetectCount > 0)
 			{
-				num6 = frontCar.curLapDetectList[count2 - 1];
+				frontNode = frontCar.curLapDetectList[frontDetectCount - 1];
 			}
 			else if (frontCar.totalLapDetectList.Count > 0)
 			{
-				num6 = frontCar.totalLapDetectList[frontCar.totalLapDetectList.Count - 1];
+				frontNode = frontCar.totalLapDetectList[frontCar.totalLapDetectList.Count - 1];
 			}
-			if (num2 > 0 && count > count2)
+			if (lapLead > 0 && playerDetectCount > frontDetectCount)
 			{
-				if (num5 == num6)
+				if (playerNode == frontNode)
 				{
-					num = roadSystem.getSplineLength();
+					dis = roadSystem.getSplineLength();
 				}
-				else if (num5 > num6)
+				else if (playerNode > frontNode)
 				{
-					for (int k = num5; k != num6; k--)
+					for (int k = playerNode; k != frontNode; k--)
 					{
 						if (k < 0)
 						{
@@ -839,25 +837,25 @@ public class RaceScene : MonoBehaviour
 						}
 						if (k - 1 < 0)
 						{
-							num += Vector3.Magnitude(roadSystem.pathNodes[k].position - roadSystem.pathNodes[pathNodesCount - 1].position);
+							dis += Vector3.Magnitude(roadSystem.pathNodes[k].position - roadSystem.pathNodes[pathNodesCount - 1].position);
 						}
 						else
 						{
-							num += Vector3.Magnitude(roadSystem.pathNodes[k].position - roadSystem.pathNodes[k - 1].position);
+							dis += Vector3.Magnitude(roadSystem.pathNodes[k].position - roadSystem.pathNodes[k - 1].position);
 						}
 					}
 				}
-				num += Vector3.Magnitude(playerCarEngine.trans.position - roadSystem.pathNodes[num5].position);
-				num -= Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[num6].position);
-				num = -num;
+				dis += Vector3.Magnitude(playerCarEngine.trans.position - roadSystem.pathNodes[playerNode].position);
+				dis -= Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[frontNode].position);
+				dis = -dis;
 			}
-			else if (num6 - num5 < pathNodesCount * 0.3f)
+			else if (frontNode - playerNode < pathNodesCount * 0.3f)
 			{
-				num = Vector3.Magnitude(playerCarEngine.trans.position - frontCar.trans.position);
+				dis = Vector3.Magnitude(playerCarEngine.trans.position - frontCar.trans.position);
 			}
-			else if (num5 < num6)
+			else if (playerNode < frontNode)
 			{
-				for (int l = num5; l != num6; l++)
+				for (int l = playerNode; l != frontNode; l++)
 				{
 					if (l >= pathNodesCount)
 					{
@@ -865,19 +863,19 @@ public class RaceScene : MonoBehaviour
 					}
 					if (l + 1 >= pathNodesCount)
 					{
-						num += Vector3.Magnitude(roadSystem.pathNodes[l].position - roadSystem.pathNodes[0].position);
+						dis += Vector3.Magnitude(roadSystem.pathNodes[l].position - roadSystem.pathNodes[0].position);
 					}
 					else
 					{
-						num += Vector3.Magnitude(roadSystem.pathNodes[l].position - roadSystem.pathNodes[l + 1].position);
+						dis += Vector3.Magnitude(roadSystem.pathNodes[l].position - roadSystem.pathNodes[l + 1].position);
 					}
 				}
-				num += Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[num6].position);
+				dis += Vector3.Magnitude(frontCar.trans.position - roadSystem.pathNodes[frontNode].position);
 			}
 		}
 		// Stored in frontDis so calcVsCarDis can reuse the player's last gap without measuring
 		// again.
-		frontDis = num + num2 * roadSystem.getSplineLength();
+		frontDis = dis + lapLead * roadSystem.getSplineLength();
 		return frontDis;
 	}
 
@@ -891,9 +889,9 @@ public class RaceScene : MonoBehaviour
 
 	public void resetAllObstacleCar()
 	{
-		for (int num = obstacleAiCars.Count - 1; num >= 0; num--)
+		for (int i = obstacleAiCars.Count - 1; i >= 0; i--)
 		{
-			obstacleAiCars[num].resetObstacleCar(true);
+			obstacleAiCars[i].resetObstacleCar(true);
 		}
 	}
 
@@ -909,156 +907,156 @@ public class RaceScene : MonoBehaviour
 		{
 			return -this.frontDis;
 		}
-		float num = 0f;
-		int num2 = front.getCurLap() - back.getCurLap();
-		int count = back.curLapDetectList.Count;
-		int count2 = front.curLapDetectList.Count;
-		int num3 = this.roadSystem.pathNodes.Length;
+		float dis = 0f;
+		int lapLead = front.getCurLap() - back.getCurLap();
+		int backDetectCount = back.curLapDetectList.Count;
+		int frontDetectCount = front.curLapDetectList.Count;
+		int nodeCount = this.roadSystem.pathNodes.Length;
 		if (this.roadSystem.antiClockwise)
 		{
-			int num4 = count;
-			if (num4 > 0)
+			int backNode = backDetectCount;
+			if (backNode > 0)
 			{
-				num4 = back.curLapDetectList[num4 - 1];
+				backNode = back.curLapDetectList[backNode - 1];
 			}
 			else if (back.totalLapDetectList.Count > 0)
 			{
-				num4 = back.totalLapDetectList[back.totalLapDetectList.Count - 1];
+				backNode = back.totalLapDetectList[back.totalLapDetectList.Count - 1];
 			}
-			int num5 = count2;
-			if (num5 > 0)
+			int frontNode = frontDetectCount;
+			if (frontNode > 0)
 			{
-				num5 = front.curLapDetectList[num5 - 1];
+				frontNode = front.curLapDetectList[frontNode - 1];
 			}
 			else if (front.totalLapDetectList.Count > 0)
 			{
-				num5 = front.totalLapDetectList[front.totalLapDetectList.Count - 1];
+				frontNode = front.totalLapDetectList[front.totalLapDetectList.Count - 1];
 			}
-			if (num2 > 0 && count > count2)
+			if (lapLead > 0 && backDetectCount > frontDetectCount)
 			{
-				if (num4 == num5)
+				if (backNode == frontNode)
 				{
-					num = this.roadSystem.getSplineLength();
+					dis = this.roadSystem.getSplineLength();
 				}
-				else if (num4 < num5)
+				else if (backNode < frontNode)
 				{
-					for (int i = num4; i != num5; i++)
+					for (int i = backNode; i != frontNode; i++)
 					{
-						if (i >= num3)
+						if (i >= nodeCount)
 						{
 							i = 0;
 						}
-						if (i + 1 >= num3)
+						if (i + 1 >= nodeCount)
 						{
-							num += Vector3.Magnitude(this.roadSystem.pathNodes[i].position - this.roadSystem.pathNodes[0].position);
+							dis += Vector3.Magnitude(this.roadSystem.pathNodes[i].position - this.roadSystem.pathNodes[0].position);
 						}
 						else
 						{
-							num += Vector3.Magnitude(this.roadSystem.pathNodes[i].position - this.roadSystem.pathNodes[i + 1].position);
+							dis += Vector3.Magnitude(this.roadSystem.pathNodes[i].position - this.roadSystem.pathNodes[i + 1].position);
 						}
 					}
 				}
-				num += Vector3.Magnitude(back.trans.position - this.roadSystem.pathNodes[num4].position);
-				num -= Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[num5].position);
-				num = -num;
+				dis += Vector3.Magnitude(back.trans.position - this.roadSystem.pathNodes[backNode].position);
+				dis -= Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[frontNode].position);
+				dis = -dis;
 			}
-			else if (num4 - num5 < (float)num3 * 0.3f)
+			else if (backNode - frontNode < nodeCount * 0.3f)
 			{
-				num = Vector3.Magnitude(back.trans.position - front.trans.position);
+				dis = Vector3.Magnitude(back.trans.position - front.trans.position);
 			}
-			else if (num4 > num5)
+			else if (backNode > frontNode)
 			{
-				for (int j = num4; j != num5; j--)
+				for (int j = backNode; j != frontNode; j--)
 				{
 					if (j < 0)
 					{
-						j = num3 - 1;
+						j = nodeCount - 1;
 					}
 					if (j - 1 < 0)
 					{
-						num += Vector3.Magnitude(this.roadSystem.pathNodes[j].position - this.roadSystem.pathNodes[num3 - 1].position);
+						dis += Vector3.Magnitude(this.roadSystem.pathNodes[j].position - this.roadSystem.pathNodes[nodeCount - 1].position);
 					}
 					else
 					{
-						num += Vector3.Magnitude(this.roadSystem.pathNodes[j].position - this.roadSystem.pathNodes[j - 1].position);
+						dis += Vector3.Magnitude(this.roadSystem.pathNodes[j].position - this.roadSystem.pathNodes[j - 1].position);
 					}
 				}
-				num += Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[num5].position);
+				dis += Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[frontNode].position);
 			}
 		}
 		else
 		{
-			int num6 = count;
-			if (num6 > 0)
+			int backNode = backDetectCount;
+			if (backNode > 0)
 			{
-				num6 = back.curLapDetectList[num6 - 1];
+				backNode = back.curLapDetectList[backNode - 1];
 			}
 			else if (back.totalLapDetectList.Count > 0)
 			{
-				num6 = back.totalLapDetectList[back.totalLapDetectList.Count - 1];
+				backNode = back.totalLapDetectList[back.totalLapDetectList.Count - 1];
 			}
-			int num7 = count2;
-			if (num7 > 0)
+			int frontNode = frontDetectCount;
+			if (frontNode > 0)
 			{
-				num7 = front.curLapDetectList[num7 - 1];
+				frontNode = front.curLapDetectList[frontNode - 1];
 			}
 			else if (front.totalLapDetectList.Count > 0)
 			{
-				num7 = front.totalLapDetectList[front.totalLapDetectList.Count - 1];
+				frontNode = front.totalLapDetectList[front.totalLapDetectList.Count - 1];
 			}
-			if (num2 > 0 && count > count2)
+			if (lapLead > 0 && backDetectCount > frontDetectCount)
 			{
-				if (num6 == num7)
+				if (backNode == frontNode)
 				{
-					num = this.roadSystem.getSplineLength();
+					dis = this.roadSystem.getSplineLength();
 				}
-				else if (num6 > num7)
+				else if (backNode > frontNode)
 				{
-					for (int k = num6; k != num7; k--)
+					for (int k = backNode; k != frontNode; k--)
 					{
 						if (k < 0)
 						{
-							k = num3 - 1;
+							k = nodeCount - 1;
 						}
 						if (k - 1 < 0)
 						{
-							num += Vector3.Magnitude(this.roadSystem.pathNodes[k].position - this.roadSystem.pathNodes[num3 - 1].position);
+							dis += Vector3.Magnitude(this.roadSystem.pathNodes[k].position - this.roadSystem.pathNodes[nodeCount - 1].position);
 						}
 						else
 						{
-							num += Vector3.Magnitude(this.roadSystem.pathNodes[k].position - this.roadSystem.pathNodes[k - 1].position);
+							dis += Vector3.Magnitude(this.roadSystem.pathNodes[k].position - this.roadSystem.pathNodes[k - 1].position);
 						}
 					}
 				}
-				num += Vector3.Magnitude(back.trans.position - this.roadSystem.pathNodes[num6].position);
-				num -= Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[num7].position);
-				num = -num;
+				dis += Vector3.Magnitude(back.trans.position - this.roadSystem.pathNodes[backNode].position);
+				dis -= Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[frontNode].position);
+				dis = -dis;
 			}
-			else if (num7 - num6 < (float)num3 * 0.3f)
+			else if (frontNode - backNode < nodeCount * 0.3f)
 			{
-				num = Vector3.Magnitude(back.trans.position - front.trans.position);
+				dis = Vector3.Magnitude(back.trans.position - front.trans.position);
 			}
-			else if (num6 < num7)
+			else if (backNode < frontNode)
 			{
-				for (int l = num6; l != num7; l++)
+				for (int l = backNode; l != frontNode; l++)
 				{
-					if (l >= num3)
+					if (l >= nodeCount)
 					{
 						l = 0;
 					}
-					if (l + 1 >= num3)
+					if (l + 1 >= nodeCount)
 					{
-						num += Vector3.Magnitude(this.roadSystem.pathNodes[l].position - this.roadSystem.pathNodes[0].position);
+						dis += Vector3.Magnitude(this.roadSystem.pathNodes[l].position - this.roadSystem.pathNodes[0].position);
 					}
 					else
 					{
-						num += Vector3.Magnitude(this.roadSystem.pathNodes[l].position - this.roadSystem.pathNodes[l + 1].position);
+						dis += Vector3.Magnitude(this.roadSystem.pathNodes[l].position - this.roadSystem.pathNodes[l + 1].position);
 					}
 				}
-				num += Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[num7].position);
+				dis += Vector3.Magnitude(front.trans.position - this.roadSystem.pathNodes[frontNode].position);
 			}
 		}
-		return num + (float)num2 * this.roadSystem.getSplineLength();
+		return dis + lapLead * this.roadSystem.getSplineLength();
 	}
 
 	public void eliminateCar()
@@ -1066,21 +1064,21 @@ public class RaceScene : MonoBehaviour
 		// Does nothing once only one car is left racing.
 		if (rankedCars.Length - eliminatedCars.Count > 1)
 		{
-			XCarController xCarController = null;
+			XCarController car = null;
 			// The scan goes from last place up, so the lowest-ranked car not yet eliminated is the
 			// one removed.
-			for (int num = rankedCars.Length - 1; num >= 0; num--)
+			for (int i = rankedCars.Length - 1; i >= 0; i--)
 			{
-				if (!eliminatedCars.Contains(rankedCars[num]))
+				if (!eliminatedCars.Contains(rankedCars[i]))
 				{
-					xCarController = rankedCars[num];
-					eliminatedCars.Add(xCarController);
+					car = rankedCars[i];
+					eliminatedCars.Add(car);
 					break;
 				}
 			}
-			if (xCarController != null)
+			if (car != null)
 			{
-				xCarController.elimination();
+				car.elimination();
 			}
 			// When only one racer is left, slot 0 (the leader after the latest sort) is also
 			// marked and the game ends after half a second.
@@ -1102,9 +1100,9 @@ public class RaceScene : MonoBehaviour
 		// per-frame FPS over each half-second window.
 		accum += Time.timeScale / Time.deltaTime;
 		frames++;
-		if ((double)fpsCheckTime < 0.0)
+		if (fpsCheckTime < 0f)
 		{
-			fps = accum / (float)frames;
+			fps = accum / frames;
 			fpsCheckTime = 0.5f;
 			accum = 0f;
 			frames = 0;
@@ -1118,7 +1116,6 @@ public class RaceScene : MonoBehaviour
 			// Half a second is taken off, likely for the first sample window, before the result is
 			// read when the delay ends.
 			fpsCheckTime = checkFpsTime - 0.5f;
-			float checkFpsTime2 = checkFpsTime;
 			DelayInvoke.delayDo(delegate
 			{
 				if (instance != null)
@@ -1132,12 +1129,12 @@ public class RaceScene : MonoBehaviour
 					{
 						LocalDB.updateBlurState(false);
 						LocalDB.updateHighQuality(false);
-						Screen.SetResolution((int)((float)XGlobal.screenW * 0.5f), (int)((float)XGlobal.screenH * 0.5f), true);
+						Screen.SetResolution((int)(XGlobal.screenW * 0.5f), (int)(XGlobal.screenH * 0.5f), true);
 						QualitySettings.antiAliasing = 4;
 						Application.targetFrameRate = 30;
 					}
 				}
-			}, checkFpsTime2);
+			}, checkFpsTime);
 		}
 	}
 
@@ -1150,7 +1147,7 @@ public class RaceScene : MonoBehaviour
 	private Transform initRaceCarWheelandTail(int index_wheel,int index_tail,GameObject Car)
 	{
 		Transform resultTransform = null;
-		string name = string.Empty;
+		string name;
 		Transform CarTrans = Car.transform;
 		if (index_wheel > 0)
 		{
@@ -1188,14 +1185,14 @@ public class RaceScene : MonoBehaviour
 		int index_Body = 0;
 		int index_wheel = 0;
 		int index_tail = 0;
-		// The first two AI cars always get the decal body, since index_Body equals
-		// CHECK_REVERSE_INTERVAL. The others get a random colour index from 0 to 8.
+		// The first two AI cars always get the decal body, since index_Body is 10. The others get
+		// a random colour index from 0 to 8.
 		if (index <= 1) {
-			index_Body = CHECK_REVERSE_INTERVAL;
+			index_Body = 10;
 		} else {
 			index_Body = UnityEngine.Random.Range (0, 9);
 		}
-		if (index_Body < CHECK_REVERSE_INTERVAL)
+		if (index_Body < 10)
 		{
 			xc.bodyRenderer.material.color = XGlobal.instance.carColors[index_Body];
 		}
@@ -1225,8 +1222,7 @@ public class RaceScene : MonoBehaviour
 		if (index == 0) {
 			return;
 		}
-		string name = string.Empty;
-		name = "Wheels/Wheel";
+		string name = "Wheels/Wheel";
 		Car.transform.Find (name).gameObject.SetActive (false);
 		name = "Wheels/Wheel" + index.ToString ();
 		if (Car.transform.Find (name) != null) {
@@ -1239,8 +1235,7 @@ public class RaceScene : MonoBehaviour
 		if (index == 0) {
 			return;
 		}
-		string name = string.Empty;
-		name = "Tails/Tail";
+		string name = "Tails/Tail";
 		Car.transform.Find (name).gameObject.SetActive (false);
 		name = "Tails/Tail" + index.ToString();
 		if (Car.transform.Find (name) != null) {
@@ -1251,18 +1246,17 @@ public class RaceScene : MonoBehaviour
 	//遍历Tails子物体，对应将物体存入对应序号中
 	private void InitTailData(int curCarIdx)
 	{
-		GameObject result = XGameConfigs.instance.cars [curCarIdx].standard as GameObject;
-		int num = result.transform.Find ("Tails").childCount;
-		TailSpritIdx = null;
-		TailSpritIdx = new int[num];
+		GameObject carPrefab = XGameConfigs.instance.cars [curCarIdx].standard as GameObject;
+		int tailCount = carPrefab.transform.Find ("Tails").childCount;
+		TailSpritIdx = new int[tailCount];
 		// Slot 0 holds the default "Tail". The other children fill the following slots with the
 		// number parsed from their names.
 		TailSpritIdx[0] = 0;
-		int value = 1;
-		foreach (Transform item in result.transform.Find ("Tails")) {
+		int slot = 1;
+		foreach (Transform item in carPrefab.transform.Find ("Tails")) {
 			if (item.name != "Tail") { 
-				TailSpritIdx[value] = int.Parse(item.name.Replace("Tail",string.Empty));
-				value++;
+				TailSpritIdx[slot] = int.Parse(item.name.Replace("Tail",string.Empty));
+				slot++;
 			}
 		}
 	}
