@@ -84,7 +84,7 @@ public static class Program
 		case "msg":
 			// as a button of the garage screen sends it: only those that open a screen or dialog
 			string[] m = arg.Split(new[] { ' ' }, 2);
-			if (Application.loadedLevelName != "Garage" || Array.IndexOf(buttonMsgs, m[0]) < 0)
+			if (Application.loadedLevelName != XGlobal.XReadOnly.GARAGE_SCENE_NAME || Array.IndexOf(buttonMsgs, m[0]) < 0)
 				throw new Exception("no button here sends " + m[0]);
 			MsgFacade.sendMsg((MsgFacade.MsgType)Enum.Parse(typeof(MsgFacade.MsgType), m[0]), m.Length < 2 ? null : value(m[1]));
 			break;

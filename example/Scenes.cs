@@ -16,7 +16,7 @@ public static class Scenes
 
 	public static void registerAll()
 	{
-		Host.registerScene("Garage", garage);
+		Host.registerScene(XGlobal.XReadOnly.GARAGE_SCENE_NAME, garage);
 		foreach (Cfg.MatchLevel l in levels())
 			foreach (Cfg.Match m in l.matches)
 				Host.registerScene(m.scene, () => race(false));
@@ -74,8 +74,8 @@ public static class Scenes
 			for (int i = 0; i < 6; i++)
 				loading.playerList[i] = go("Racer" + i, loading.transform.Find("Loading/Player")).transform;
 		});
-		UILoading.LoadGarageLevel("Garage");
-		for (int i = 0; i < 100 && (Application.loadedLevelName != "Garage" || loading.gameObject.activeSelf); i++)
+		UILoading.LoadGarageLevel(XGlobal.XReadOnly.GARAGE_SCENE_NAME);
+		for (int i = 0; i < 100 && (Application.loadedLevelName != XGlobal.XReadOnly.GARAGE_SCENE_NAME || loading.gameObject.activeSelf); i++)
 			Host.frame();
 	}
 

@@ -104,7 +104,7 @@ public class FreeCoinDlg : BasePopupUI
 		diamondContent.gameObject.SetActive (state);
 		// A count of 99999 or more means no more free coins; the button stays disabled with no
 		// timer.
-		if (LocalDB.freeCoinCount >= 99999) {
+		if (LocalDB.freeCoinCount >= XGlobal.XReadOnly.MAX_FREE_COIN_COUNT) {
 			goldCounting = false;
 			goldCountDownTxt.gameObject.SetActive (false);
 			freeCoinBtn.transform.Find ("Text").gameObject.SetActive (true);
@@ -114,7 +114,7 @@ public class FreeCoinDlg : BasePopupUI
 			// gives seconds.
 			long ct = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
 			// Coin cooldown is 120 s from the saved start; a start 30 s ago leaves 90 s.
-			goldRemainTime = 120 - (ct - LocalDB.getFreeCoinStartTime ());
+			goldRemainTime = XGlobal.XReadOnly.FREE_COIN_INTERVAL - (ct - LocalDB.getFreeCoinStartTime ());
 			if (goldRemainTime > 0) {
 				updateFreeCoinState (false);
 			} else {
@@ -123,7 +123,7 @@ public class FreeCoinDlg : BasePopupUI
 		}
 
 		// The diamond branch is gated on freeCoinCount too, the same check as for coins.
-		if (LocalDB.freeCoinCount >= 99999) {
+		if (LocalDB.freeCoinCount >= XGlobal.XReadOnly.MAX_FREE_COIN_COUNT) {
 			diamondCounting = false;
 			diamondCountDownTxt.gameObject.SetActive (false);
 			freeDiamondBtn.transform.Find ("Text").gameObject.SetActive (true);
@@ -131,7 +131,7 @@ public class FreeCoinDlg : BasePopupUI
 		} else {
 			long ct = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
 			// Diamond cooldown is 240 s from its own saved start time.
-			diamondRemainTime = 240 - (ct - LocalDB.getFreeDiamondStartTime ());
+			diamondRemainTime = XGlobal.XReadOnly.FREE_DIAMOND_INTERVAL - (ct - LocalDB.getFreeDiamondStartTime ());
 			if (diamondRemainTime > 0) {
 				updateFreeDiamondState (false);
 			} else {

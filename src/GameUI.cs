@@ -84,7 +84,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 	private Transform guideTips;
 	//Elimination-------
 	private GameObject eliminationObj;
-	private float eliminationTime = 20f;
+	private float eliminationTime = XGlobal.XReadOnly.ELIMINATION_TIME;
 	private float readyEliminateTime = 20f;
 	private Text eliminationTimeTip;
 	private GameObject eliminationTipObj;
@@ -283,7 +283,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		perfectNitroCount = 0;
 		
 		readyEliminateTime = 20f;
-		eliminationTime = 20f;
+		eliminationTime = XGlobal.XReadOnly.ELIMINATION_TIME;
 		
 		
 		baseUI.Find("DynamicUI/TitleCenter/Lap").gameObject.SetActive(!(XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.Elimination));
@@ -362,7 +362,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 			eliminationTimeTip.text = ((int)eliminationTime).ToString();
 			if(eliminationTime < 0.01f)
 			{
-				eliminationTime = 20f;
+				eliminationTime = XGlobal.XReadOnly.ELIMINATION_TIME;
 				showEliminationTip(RaceScene.instance.getRacerCount());
 				RaceScene.instance.eliminateCar();
 				updateRankIdx(RaceScene.instance.playerCarEngine.rankIdx, false);
@@ -494,7 +494,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		case MsgFacade.MsgType.BackToGarage:
 			resumeGame();
 			MsgFacade.removeMediator(this);
-			UILoading.LoadGarageLevel("Garage");
+			UILoading.LoadGarageLevel(XGlobal.XReadOnly.GARAGE_SCENE_NAME);
 			break;
 		case MsgFacade.MsgType.ShowMaintainDlg:
 			maintainDlg.show(action);
@@ -515,7 +515,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		case MsgFacade.MsgType.ShowShopDlg:
 			resumeGame();
 			MsgFacade.removeMediator(this);
-			UILoading.LoadGarageLevel("Garage");
+			UILoading.LoadGarageLevel(XGlobal.XReadOnly.GARAGE_SCENE_NAME);
 			break;
 		case MsgFacade.MsgType.UpdateNums:
 			updateNums();
@@ -526,7 +526,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		case MsgFacade.MsgType.ShowBuyCarTip:
 			resumeGame();
 			MsgFacade.removeMediator(this);
-			UILoading.LoadGarageLevel("Garage", ()=>{
+			UILoading.LoadGarageLevel(XGlobal.XReadOnly.GARAGE_SCENE_NAME, ()=>{
 				DelayInvoke.delayDo(()=>{
 					MsgFacade.sendMsg(MsgFacade.MsgType.ShowBuyCarTip, body, action);
 				}, 0.2f);
@@ -545,7 +545,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		case MsgFacade.MsgType.ShowCarSaleDlg:
 			resumeGame();
 			MsgFacade.removeMediator(this);
-			UILoading.LoadGarageLevel("Garage", ()=>{
+			UILoading.LoadGarageLevel(XGlobal.XReadOnly.GARAGE_SCENE_NAME, ()=>{
 				DelayInvoke.delayDo(()=>{
 					MsgFacade.sendMsg(MsgFacade.MsgType.ShowCarSaleDlg, body, action);
 				}, 0.2f);

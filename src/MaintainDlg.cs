@@ -108,7 +108,7 @@ public class MaintainDlg : BasePopupUI
 			}
 	
 			maintainTime.text = XUtils.Tools.convertToHourTime((int)(repairTime * 1000));
-			if(LocalDB.freeRepairCount>=99999)
+			if(LocalDB.freeRepairCount>=XGlobal.XReadOnly.MAX_FREE_REPAIR_COUNT)
             {
 				freeRepairBtn.gameObject.SetActive(false);
             }
@@ -220,7 +220,7 @@ public class MaintainDlg : BasePopupUI
 		// Checked before the -100 update so the notice appears only while num is still positive.
 		if(LocalDB.getCarReducedMaintainNum(idx)>0)
 		{
-            TipManager.showTip(TipManager.TipMode.Normal, "{tmp} Maintenance Complete!".Replace("{tmp}", XGameConfigs.instance.cars[idx].name));
+            TipManager.showTip(TipManager.TipMode.Normal, XGlobal.XReadOnly.CAR_MAINTAIN_COMPLETE_TIP.Replace("{tmp}", XGameConfigs.instance.cars[idx].name));
 		}
 
 		LocalDB.updateCarReducedMaintainNum(idx, -100);

@@ -82,7 +82,7 @@ public class MaintainTimerDlg : BasePopupUI
 		maintainProgress.transform.Find("light 1").gameObject.SetActive(true);
 		repairing = true;
 	
-		if(LocalDB.freeRepairCount>=99999)
+		if(LocalDB.freeRepairCount>=XGlobal.XReadOnly.MAX_FREE_REPAIR_COUNT)
         {
 			freeRepairBtn.gameObject.SetActive(false);
         }
@@ -148,7 +148,7 @@ public class MaintainTimerDlg : BasePopupUI
 		// update clears it.
 		if(LocalDB.getCarReducedMaintainNum(idx)>0)
 		{
-			TipManager.showTip(TipManager.TipMode.Normal, "{tmp} Maintenance Complete!".Replace("{tmp}", XGameConfigs.instance.cars[idx].name));
+			TipManager.showTip(TipManager.TipMode.Normal, XGlobal.XReadOnly.CAR_MAINTAIN_COMPLETE_TIP.Replace("{tmp}", XGameConfigs.instance.cars[idx].name));
 			// The 0.15 s delay lets the tip start before the dialog closes.
 			DelayInvoke.delayDo(rf, 0.15f);
 		}

@@ -31,7 +31,7 @@ public class RankDlg : BasePopupUI
         Transform item = null;
         // This must equal the row count setRankInfo allocates (20 plus the player's row), or the
         // fill loop indexes past rankInfo.
-        const int length = 20;
+        const int length = XGlobal.XReadOnly.RANK_LIST_COUNT;
 
 	    // Rows are cloned only on the first show and reused after that, so reopening the dialog
 	    // does not stack duplicates under panel.
@@ -59,24 +59,24 @@ public class RankDlg : BasePopupUI
 	    }
 
         //我的信息
-	    trans.Find("BG/Player/RankNum").GetComponent<Text>().text = rankInfo[0, 0];
-	    trans.Find("BG/Player/Name").GetComponent<Text>().text = rankInfo[0, 1];
-        trans.Find("BG/Player/Time").GetComponent<Text>().text = rankInfo[0, 2];
+	    trans.Find("BG/Player/RankNum").GetComponent<Text>().text = rankInfo[0, RANK];
+	    trans.Find("BG/Player/Name").GetComponent<Text>().text = rankInfo[0, NAME];
+        trans.Find("BG/Player/Time").GetComponent<Text>().text = rankInfo[0, SCORE];
         
 		// Row 0 of rankInfo is the player, so list row i-1 shows entry i; for example,
 		// rankItems[0] gets entry 1.
 		for (int i = 1; i <= length; i++)
 		{
             item = rankItems[i - 1];
-		    item.Find("Name").GetComponent<Text>().text = rankInfo[i, 1];
-            item.Find("Time").GetComponent<Text>().text = rankInfo[i, 2];
+		    item.Find("Name").GetComponent<Text>().text = rankInfo[i, NAME];
+            item.Find("Time").GetComponent<Text>().text = rankInfo[i, SCORE];
 	        // Places 1 to 3 show a medal icon with the rank inside it; from place 4 on, only the
 	        // plain number is shown.
 	        if (i > 3)
 	        {
                 item.Find("RankIcon").gameObject.SetActive(false);
                 item.Find("RankNum").gameObject.SetActive(true);
-                item.Find("RankNum").GetComponent<Text>().text = rankInfo[i, 0];
+                item.Find("RankNum").GetComponent<Text>().text = rankInfo[i, RANK];
 	        }
 	        else
 	        {
@@ -85,14 +85,14 @@ public class RankDlg : BasePopupUI
                 item.Find("RankIcon/Icon1").gameObject.SetActive(i == 1);
                 item.Find("RankIcon/Icon2").gameObject.SetActive(i == 2);
                 item.Find("RankIcon/Icon3").gameObject.SetActive(i == 3);
-	            item.Find("RankIcon/RankNum").GetComponent<Text>().text = rankInfo[i, 0];
+	            item.Find("RankIcon/RankNum").GetComponent<Text>().text = rankInfo[i, RANK];
 	        }
 		}
     }
 
     public void setRankInfo(string json)
     {
-        int length = 20;
+        int length = XGlobal.XReadOnly.RANK_LIST_COUNT;
         // Index 0 holds the player's own rank and entries 1..20 the board; each row has rank, name
         // and time columns.
         rankInfo = new string[length+1, 3];
@@ -101,14 +101,14 @@ public class RankDlg : BasePopupUI
         // Random.Range excludes its upper bound.
         if (json == null)
         {
-            rankInfo[0, 0] = "0";
-            rankInfo[0, 1] = LocalDB.getDriverName();
-            rankInfo[0, 2] = XUtils.Tools.convertToMinuteTime(LocalDB.totalBestScore);
+            rankInfo[0, RANK] = "0";
+            rankInfo[0, NAME] = LocalDB.getDriverName();
+            rankInfo[0, SCORE] = XUtils.Tools.convertToMinuteTime(LocalDB.totalBestScore);
             for (int i = 1; i <= length; i++)
             {
-                rankInfo[i, 0] = i.ToString();
-                rankInfo[i, 1] = "Player" + i;
-                rankInfo[i, 2] = XUtils.Tools.convertToMinuteTime(UnityEngine.Random.Range(100 + 5 *i, 100 + 5 * (i+1)) * 1000);
+                rankInfo[i, RANK] = i.ToString();
+                rankInfo[i, NAME] = "Player" + i;
+                rankInfo[i, SCORE] = XUtils.Tools.convertToMinuteTime(UnityEngine.Random.Range(100 + 5 *i, 100 + 5 * (i+1)) * 1000);
             }
         }
         else
@@ -125,15 +125,15 @@ public class RankDlg : BasePopupUI
                 if (i < ranks.Count)
                 {
                     JsonData rank = ranks[i];
-                    rankInfo[i, 0] = ((int)rank["r"]).ToString();
-                    rankInfo[i, 1] = (string)rank["n"];
-                    rankInfo[i, 2] = XUtils.Tools.convertToMinuteTime((int)rank["s"]);
+                    rankInfo[i, RANK] = ((int)rank["r"]).ToString();
+                    rankInfo[i, NAME] = (string)rank["n"];
+                    rankInfo[i, SCORE] = XUtils.Tools.convertToMinuteTime((int)rank["s"]);
                 }
                 else
                 {
-                    rankInfo[i, 0] = i.ToString();
-                    rankInfo[i, 1] = "Player" + i;
-                    rankInfo[i, 2] = "00:00:00";
+                    rankInfo[i, RANK] = i.ToString();
+                    rankInfo[i, NAME] = "Player" + i;
+                    rankInfo[i, SCORE] = "00:00:00";
                 }
             }
         }

@@ -234,14 +234,14 @@ public class ShopDlg : BasePopupUI
     {
         diamondContent.gameObject.SetActive(state);
 
-        if (LocalDB.freeCoinCount < 99999)
+        if (LocalDB.freeCoinCount < XGlobal.XReadOnly.MAX_FREE_COIN_COUNT)
         {
             // Seconds since 1970 in local time: DateTime ticks are 100 ns, so dividing by 10000000
             // gives seconds. Subtracting the stored start time gives the elapsed seconds.
             float timePass = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).Ticks) / 10000000 - LocalDB.getFreeCoinStartTime();
             // Free gold has a 120 s cooldown. For example, 90 s elapsed leaves 30 s, so it is not
             // claimable yet.
-            goldRemainTime = 120 - timePass;
+            goldRemainTime = XGlobal.XReadOnly.FREE_COIN_INTERVAL - timePass;
             if (goldRemainTime > 0)
             {
                 updateFreeCoinState(false);
@@ -252,11 +252,11 @@ public class ShopDlg : BasePopupUI
             }
         }
 
-        if (LocalDB.freeCoinCount < 99999)
+        if (LocalDB.freeCoinCount < XGlobal.XReadOnly.MAX_FREE_COIN_COUNT)
         {
             float timePass = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).Ticks) / 10000000 - LocalDB.getFreeDiamondStartTime();
             // Free gems have a 240 s cooldown, measured from their own stored start time.
-            diamondRemainTime = 240 - timePass;
+            diamondRemainTime = XGlobal.XReadOnly.FREE_DIAMOND_INTERVAL - timePass;
             if (diamondRemainTime > 0)
             {
                 updateFreeDiamondState(false);

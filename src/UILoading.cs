@@ -85,7 +85,7 @@ public class UILoading : MonoBehaviour
     {
         // The tap is accepted only once for each load, only after loading finishes, and never in
         // the Garage scene.
-        if (!taped && loadingComplete && Application.loadedLevelName != "Garage")
+        if (!taped && loadingComplete && Application.loadedLevelName != XGlobal.XReadOnly.GARAGE_SCENE_NAME)
         {
             taped = true;
 

@@ -111,7 +111,7 @@ public class UISelectMatch : BaseUI
                 XGameConfigs.Match cfgMatch = XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[matchIndex];
 
                 // A missing texture leaves the previous picture in place.
-                Texture2D texture = Resources.Load<Texture2D>("RaceFieldTextures/" + cfgMatch.showSceneName);
+                Texture2D texture = Resources.Load<Texture2D>(XGlobal.XReadOnly.Path.RACE_FIELD_TEXTURES + cfgMatch.showSceneName);
                 if (texture != null)
                 {
                     uiPicture.texture = texture;

@@ -24,7 +24,7 @@ public class UpgradeCarDlg : BasePopupUI
         base.show(showCompleteEvent);
         updateLabs();
         // A free-coin count of 99999 or more hides the free-coin button for good.
-        if (LocalDB.freeCoinCount >= 99999)
+        if (LocalDB.freeCoinCount >= XGlobal.XReadOnly.MAX_FREE_COIN_COUNT)
         {
             freeCoinBtn.SetActive(false);
         }
@@ -37,7 +37,7 @@ public class UpgradeCarDlg : BasePopupUI
             float curTimeCount = ticks3 - LocalDB.getFreeCoinStartTime();
             // The button comes back 120 seconds after the stored start time. Started at 1000 and
             // opened at 1090, 30 seconds remain and it stays hidden.
-            float leftTimeCount = 120f - curTimeCount;
+            float leftTimeCount = XGlobal.XReadOnly.FREE_COIN_INTERVAL - curTimeCount;
             if (leftTimeCount > 0f)
             {
                 freeCoinBtn.SetActive(false);

@@ -317,8 +317,8 @@ public class XGlobal : MonoBehaviour
 
 			string idxes = string.Empty;
 
-			// Four slots, matching ONE_DAY_TASK_NUM, which updateTask loops over.
-			taskIdxes = new int[4];
+			// One slot a daily task; updateTask loops over them.
+			taskIdxes = new int[XGlobal.XReadOnly.ONE_DAY_TASK_NUM];
 
 			// New task selection runs on a new day or after an update; otherwise the stored
 			// selection is reused so the tasks stay fixed for the day.
@@ -351,7 +351,7 @@ public class XGlobal : MonoBehaviour
 				XGameConfigs.MissionType missionType;
 
 				int idAuxIndex = 0;
-				for (int i = 2; i < 4; i++)
+				for (int i = 2; i < XGlobal.XReadOnly.ONE_DAY_TASK_NUM; i++)
 				{
 					idAuxIndex = idxArray[UnityEngine.Random.Range(0, idxArray.Count)];
 					taskIdxes[i] = idAuxIndex;
@@ -380,7 +380,7 @@ public class XGlobal : MonoBehaviour
 				idxes = LocalDB.getDayTaskIdx();
 				string[] idxAry = idxes.Split(new char[] { ',' });
 				int len = idxAry.Length;
-				for (int i = 0; i < 4; i++)
+				for (int i = 0; i < XGlobal.XReadOnly.ONE_DAY_TASK_NUM; i++)
 				{
 					if (i < len)
 					{
