@@ -116,8 +116,7 @@ public class CarSaleDlg : BaseUI
     /// </summary>
     void test(params object[] args)
     {
-        int i = (int)args[0];
-        updateContent((CarSaleFrom)i);
+        updateContent((CarSaleFrom)(int)args[0]);
         show();
 
     }

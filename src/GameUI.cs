@@ -145,7 +145,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 			eliminationTipObj.SetActive(false);
 			
 			canvasTrans = GetComponent<RectTransform>();
-			uiCamTrans = (Transform)Instantiate(Resources.Load<Transform>("GameCamera"));
+			uiCamTrans = Instantiate(Resources.Load<Transform>("GameCamera"));
 			Canvas canvas = canvasTrans.GetComponent<Canvas>();
 			if(canvas.worldCamera != null)
 				canvas.worldCamera.gameObject.SetActive(false);
@@ -190,8 +190,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		case "BtnControl":
 			if(GuideItem.forceGuiding)
 				return;
-			int controlStay = LocalDB.controlMode == LocalDB.ControlMode.Tilt ? (int)LocalDB.ControlMode.Touch : (int)LocalDB.ControlMode.Tilt;
-			LocalDB.updateControlMode((LocalDB.ControlMode)controlStay);
+			LocalDB.updateControlMode(LocalDB.controlMode == LocalDB.ControlMode.Tilt ? LocalDB.ControlMode.Touch : LocalDB.ControlMode.Tilt);
 			updateCarCtrl();
 			break;
 		case "Tilt":
@@ -415,8 +414,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		frontCarDis.text = dis.ToString();
 		pos.y += 1.5f;
 		Vector2 viewPort = Camera.main.WorldToViewportPoint(pos);
-		Vector2 tempPos = new Vector2(viewPort.x * canvasTrans.sizeDelta.x - canvasTrans.sizeDelta.x * 0.5f, viewPort.y * canvasTrans.sizeDelta.y - canvasTrans.sizeDelta.y * 0.5f);
-		frontCarTip.anchoredPosition = tempPos;
+		frontCarTip.anchoredPosition = new Vector2(viewPort.x * canvasTrans.sizeDelta.x - canvasTrans.sizeDelta.x * 0.5f, viewPort.y * canvasTrans.sizeDelta.y - canvasTrans.sizeDelta.y * 0.5f);
 	}
 	
 	public void updateVsTip(bool show){
@@ -892,26 +890,26 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		RaceScene.instance.hideMapCam();
 		XCarCamera.instance.showCompleteFx();
 		
-		int playerIdx = 4;
-		float[] racersStartIdx;
-		float gainedTime;
+		int playerRank = 4;
+		float[] starTimes;
+		float runTime;
 		if(XGlobal.instance.curCfgMatch.type == XGameConfigs.MatchType.TimeTrail)
 		{
-			gainedTime = RaceScene.instance.playerCarEngine.totalRunTime;
-			racersStartIdx = XGlobal.instance.curCfgMatch.timeStar;
-			for(int i = racersStartIdx.Length - 1;i >= 0;i--)
+			runTime = RaceScene.instance.playerCarEngine.totalRunTime;
+			starTimes = XGlobal.instance.curCfgMatch.timeStar;
+			for(int i = starTimes.Length - 1;i >= 0;i--)
 			{
-				if(gainedTime <= racersStartIdx[i])
+				if(runTime <= starTimes[i])
 				{
-					playerIdx = racersStartIdx.Length - i;
+					playerRank = starTimes.Length - i;
 					break;
 				}
 			}
 		}
 		else
-			playerIdx = RaceScene.instance.playerCarEngine.rankIdx;
+			playerRank = RaceScene.instance.playerCarEngine.rankIdx;
 		
-		if(playerIdx <= 3)
+		if(playerRank <= 3)
 			AudioPlayer.instance.playSound(XGlobal.GameSound.sfx_finish_win.ToString());
 		else
 			AudioPlayer.instance.playSound(XGlobal.GameSound.sfx_finish_lose.ToString());
@@ -925,7 +923,7 @@ public class GameUI : MonoBehaviour,MsgMediator {
 				RaceScene.instance.playerCarEngine.resetCar();
 			}
 			MsgFacade.sendMsg(MsgFacade.MsgType.ShowRatingDlg);
-			((Behaviour)RaceScene.instance.playerCarEngine.car).enabled = false;
+			RaceScene.instance.playerCarEngine.car.enabled = false;
 			XAICar aiCar = RaceScene.instance.playerCarEngine.trans.GetComponent<XAICar>();
 			RaceScene.instance.playerCarEngine.car = aiCar;
 			aiCar.activeAI();
@@ -1045,11 +1043,11 @@ public class GameUI : MonoBehaviour,MsgMediator {
 		if(FxPos == null)
 			return;
 		FxPos.gameObject.SetActive(true);
-		GameObject trans = null;
+		GameObject fx = null;
 		for(int i = FxPos.childCount - 1;i >= 0;i--)
 		{
-			trans = (GameObject)XUtils.Tools.Instantiate(completeFx[Random.Range(0, completeFx.Length)].gameObject, FxPos.GetChild(i), Vector3.zero);
-			trans.SetActive(true);
+			fx = XUtils.Tools.Instantiate(completeFx[Random.Range(0, completeFx.Length)].gameObject, FxPos.GetChild(i), Vector3.zero);
+			fx.SetActive(true);
 		}
 	}
 	

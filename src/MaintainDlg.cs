@@ -34,10 +34,10 @@ public class MaintainDlg : BasePopupUI
 		{
 			// Ticks since the local 1970 epoch, divided by 10,000,000 ticks per second, give
 			// seconds; 1,800,000,000 ticks is 180 s.
-			float time = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
+			float elapsed = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
 			// Total duration is num * (index + 1) * 3 seconds; num 20 on car 1 gives 120 s.
-			float val = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) * (LocalDB.curCarIdx + 1) * 3;
-			repairTime = val - time;
+			float duration = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) * (LocalDB.curCarIdx + 1) * 3;
+			repairTime = duration - elapsed;
 		}
 	}
 	void Update()
@@ -49,15 +49,15 @@ public class MaintainDlg : BasePopupUI
 			{
 				recordFirstTime = true;
 				oldTime = repairTime;
-				float temp = LocalDB.getcurCarrepairvalue(XGameConfigs.instance.cars[LocalDB.curCarIdx].name);
+				float savedValue = LocalDB.getcurCarrepairvalue(XGameConfigs.instance.cars[LocalDB.curCarIdx].name);
 				// -1 and 100 both fall back to the bar's current value.
-				if (temp == -1 || temp == 100)
+				if (savedValue == -1 || savedValue == 100)
 				{
 					oldvalue = 100 - maintainProgress.Value;
 				}
 				else
 				{
-					oldvalue = 100 - temp;
+					oldvalue = 100 - savedValue;
 				}
 			}
 			// Linear from 100 - oldvalue to 100 as time runs out; oldvalue 40 and oldTime 120 give
@@ -78,31 +78,32 @@ public class MaintainDlg : BasePopupUI
 	{
 		base.show (showCompleteEvent);
 		maintainProgress.MaxValue = 100;
-		// num above zero means the car still needs maintenance; zero or less is treated as done.
-		int num = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx);
-		if (num > 0)
+		// maintainNum above zero means the car still needs maintenance; zero or less is treated as
+		// done.
+		int maintainNum = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx);
+		if (maintainNum > 0)
 		{
-			gold.Find("Num").GetComponent<UnityEngine.UI.Text>().text = (num * LocalDB.curCarIdx * 3).ToString();
+			gold.Find("Num").GetComponent<UnityEngine.UI.Text>().text = (maintainNum * LocalDB.curCarIdx * 3).ToString();
 			diamond.Find("Num").GetComponent<UnityEngine.UI.Text>().text = "2";
 			// A stored start time means a repair is running, so the dialog offers the gem finish
 			// instead of the gold start.
-			bool has = LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx) > 0;
-			gold.gameObject.SetActive(!has);
-			diamond.gameObject.SetActive(has);
-			repairBtn.gameObject.SetActive(!has);
-			finishBtn.gameObject.SetActive(has);
-			repairing = has;
+			bool repairRunning = LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx) > 0;
+			gold.gameObject.SetActive(!repairRunning);
+			diamond.gameObject.SetActive(repairRunning);
+			repairBtn.gameObject.SetActive(!repairRunning);
+			finishBtn.gameObject.SetActive(repairRunning);
+			repairing = repairRunning;
 			
-			if (has)
+			if (repairRunning)
 			{
-				float time = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
-				float val = num * (LocalDB.curCarIdx + 1) * 3;
-				repairTime = val - time;
+				float elapsed = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
+				float duration = maintainNum * (LocalDB.curCarIdx + 1) * 3;
+				repairTime = duration - elapsed;
 				maintainProgress.transform.Find("light").gameObject.SetActive(true);
 			}
 			else
 			{
-				repairTime = num * (LocalDB.curCarIdx + 1) * 3;
+				repairTime = maintainNum * (LocalDB.curCarIdx + 1) * 3;
 				repairBtn.GetComponent<UnityEngine.UI.Button>().interactable = true;
 				maintainProgress.transform.Find("light").gameObject.SetActive(false);
 			}
@@ -122,8 +123,9 @@ public class MaintainDlg : BasePopupUI
 		{
 			repairComplete();
 		}
-		// With num 30 the bar shows 70; a running repair's Update redraws it from the next frame.
-		maintainProgress.setValueNoTween(100 - num, true);
+		// With maintainNum 30 the bar shows 70; a running repair's Update redraws it from the next
+		// frame.
+		maintainProgress.setValueNoTween(100 - maintainNum, true);
 	}
 
 	public override void hide (System.Action hideCompleteEvent = null)

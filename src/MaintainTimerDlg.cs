@@ -31,9 +31,9 @@ public class MaintainTimerDlg : BasePopupUI
 		{
 			// Same wall-clock rebuild as in MaintainDlg: seconds since the start minus num *
 			// (index + 1) * 3.
-			float time = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
-			float val = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) * (LocalDB.curCarIdx + 1) * 3;
-			repairTime = val - time;
+			float elapsed = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
+			float duration = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) * (LocalDB.curCarIdx + 1) * 3;
+			repairTime = duration - elapsed;
 		}
 	}
 	void Update()
@@ -45,14 +45,14 @@ public class MaintainTimerDlg : BasePopupUI
 			{
 				recordFirstTime = true;
 				oldTime = repairTime;
-				float temp = LocalDB.getcurCarrepairvalue(XGameConfigs.instance.cars[LocalDB.curCarIdx].name);
-				if (temp == -1 || temp == 100)
+				float savedValue = LocalDB.getcurCarrepairvalue(XGameConfigs.instance.cars[LocalDB.curCarIdx].name);
+				if (savedValue == -1 || savedValue == 100)
 				{
 					oldvalue = 100 - maintainProgress.Value;
 				}
 				else
 				{
-					oldvalue = 100 - temp;
+					oldvalue = 100 - savedValue;
 				}
 			}
 			// Bar rises linearly from its first-frame value to 100 as repairTime reaches zero.
@@ -72,9 +72,9 @@ public class MaintainTimerDlg : BasePopupUI
 	{
 		base.show (showCompleteEvent);
 		diamondNum.text = "2";
-		float time = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
-		float val = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) * (LocalDB.curCarIdx + 1) * 3;
-		repairTime = val - time;
+		float elapsed = (System.DateTime.Now.Ticks - System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000 - LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx);
+		float duration = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) * (LocalDB.curCarIdx + 1) * 3;
+		repairTime = duration - elapsed;
 		maintainProgress.MaxValue = 100;
 		
 		// Bar starts at 100 - num; Update takes over from the next frame.
@@ -150,13 +150,13 @@ public class MaintainTimerDlg : BasePopupUI
 		{
 			TipManager.showTip(TipManager.TipMode.Normal, XGlobal.XReadOnly.CAR_MAINTAIN_COMPLETE_TIP.Replace("{tmp}", XGameConfigs.instance.cars[idx].name));
 			// The 0.15 s delay lets the tip start before the dialog closes.
-			DelayInvoke.delayDo(rf, 0.15f);
+			DelayInvoke.delayDo(hideAndUpdateCurCar, 0.15f);
 		}
 
 		LocalDB.updateCarReducedMaintainNum(idx, -100);
 	}
 
-	void rf()
+	void hideAndUpdateCurCar()
     {
 		hide();
 		MsgFacade.sendMsg(MsgFacade.MsgType.UpdateCurCar);

@@ -241,19 +241,19 @@ public class RatingDlg : BasePopupUI
 		}
 
         //显示星星
-        int stars = (this.stars.Length - starNum);
-        curLevelStarNum = stars + 1;
-        Transform item2 = null;
+        int lastStar = (this.stars.Length - starNum);
+        curLevelStarNum = lastStar + 1;
+        Transform star = null;
 	    for (int i = 0; i < this.stars.Length; i++)
         {
-            item2 = this.stars[i];
-	        if (stars >= i)
+            star = this.stars[i];
+	        if (lastStar >= i)
 	        {
-	            item2.gameObject.SetActive(true);
+	            star.gameObject.SetActive(true);
 	        }
 	        else
 	        {
-                item2.gameObject.SetActive(false);
+                star.gameObject.SetActive(false);
 	        }
         }
 
@@ -283,17 +283,17 @@ public class RatingDlg : BasePopupUI
         // During the forced guide, stars, best times, tasks and analytics are left untouched.
         if (!LocalDB.hasForceGuide)
         {
-            // The player counts as happy only with 3 or more stars (stars is one less than the
+            // The player counts as happy only with 3 or more stars (lastStar is one less than the
             // star count).
-            XGlobal.isPlayerHappy = stars >= 2;
+            XGlobal.isPlayerHappy = lastStar >= 2;
             string baseIdx = XGlobal.curBigLv + "_" + XGlobal.curSubLv;
             RiseSdk.Instance.TrackEvent("FinishLevel", baseIdx + "_rank", starNum.ToString(), 0);
-            RiseSdk.Instance.TrackEvent("FinishLevel", baseIdx + "_star", (stars + 1).ToString(), 0);
+            RiseSdk.Instance.TrackEvent("FinishLevel", baseIdx + "_star", (lastStar + 1).ToString(), 0);
             RiseSdk.Instance.TrackEvent("FinishLevel", baseIdx + "_carId", LocalDB.curCarIdx.ToString(), 0);
             RiseSdk.Instance.TrackEvent("FinishLevel", baseIdx + "_time", ((int)RaceScene.instance.playerCarEngine.totalRunTime).ToString(), 0);
 
             //星级更新
-            LocalDB.updateSubLevelStar(XGlobal.curBigLv, XGlobal.curSubLv, stars + 1);
+            LocalDB.updateSubLevelStar(XGlobal.curBigLv, XGlobal.curSubLv, lastStar + 1);
             LocalDB.updateLevelBestTime(XGlobal.curBigLv, XGlobal.curSubLv, RaceScene.instance.playerCarEngine.totalRunTime);
         
             //任务
@@ -340,7 +340,7 @@ public class RatingDlg : BasePopupUI
             XGlobal.instance.updateAchieve(XGameConfigs.MissionType.BrushPast, GameUI.instance.brushPastCount);
             
             XGlobal.instance.updateTask(XGameConfigs.MissionType.SafeDrive, GameUI.instance.safeDriveCount);
-            XGlobal.instance.updateAchieve(XGameConfigs.MissionType.SafeDrive, (int)GameUI.instance.safeDriveCount);
+            XGlobal.instance.updateAchieve(XGameConfigs.MissionType.SafeDrive, GameUI.instance.safeDriveCount);
         }
     }
 

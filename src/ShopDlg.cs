@@ -345,32 +345,32 @@ public class ShopDlg : BasePopupUI
     public void checkCarGiftState()
     {
         Transform content = carGiftContent.Find("MatchList/Content");
-        Transform go = null;
+        Transform giftItem = null;
 
         if (!LocalDB.getCarGiftState(0))
         {
-            go = content.Find("Car1");
-            if (go != null) GameObject.Destroy(go.gameObject);
+            giftItem = content.Find("Car1");
+            if (giftItem != null) GameObject.Destroy(giftItem.gameObject);
         }
         if (!LocalDB.getCarGiftState(1))
         {
-            go = content.Find("Car2");
-            if (go != null) GameObject.Destroy(go.gameObject);
+            giftItem = content.Find("Car2");
+            if (giftItem != null) GameObject.Destroy(giftItem.gameObject);
         }
         if (!LocalDB.getCarGiftState(2))
         {
-            go = content.Find("Car3");
-            if (go != null) GameObject.Destroy(go.gameObject);
+            giftItem = content.Find("Car3");
+            if (giftItem != null) GameObject.Destroy(giftItem.gameObject);
         }
         if (!LocalDB.getCarGiftState(3))
         {
-            go = content.Find("Car4");
-            if (go != null) GameObject.Destroy(go.gameObject);
+            giftItem = content.Find("Car4");
+            if (giftItem != null) GameObject.Destroy(giftItem.gameObject);
         }
         if (!LocalDB.getCarGiftState(4))
         {
-            go = content.Find("Car5");
-            if (go != null) GameObject.Destroy(go.gameObject);
+            giftItem = content.Find("Car5");
+            if (giftItem != null) GameObject.Destroy(giftItem.gameObject);
         }
 
     }

@@ -199,7 +199,7 @@ public class TipManager : MonoBehaviour
     /// </summary>
     public bool onBack()
     {
-        bool oldState = getCarTip.gameObject.activeSelf || payPushTip.gameObject.activeSelf || ratePushTip.gameObject.activeSelf || suggestion.gameObject.activeSelf;
+        bool anyTipShown = getCarTip.gameObject.activeSelf || payPushTip.gameObject.activeSelf || ratePushTip.gameObject.activeSelf || suggestion.gameObject.activeSelf;
 
         setGetCarTip(false, -1);
         setPayPushTip(false, null);
@@ -207,7 +207,7 @@ public class TipManager : MonoBehaviour
 
         submitSuggestion();
 
-        return oldState;
+        return anyTipShown;
     }
 
     public void submitSuggestion()

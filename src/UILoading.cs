@@ -89,8 +89,7 @@ public class UILoading : MonoBehaviour
         {
             taped = true;
 
-            RaceScene race = GameObject.FindObjectOfType<RaceScene>();
-            race.StartRacing();
+            GameObject.FindObjectOfType<RaceScene>().StartRacing();
 
             gameObject.SetActive(false);
             if (LocalDB.isHighQuality())
@@ -190,26 +189,26 @@ public class UILoading : MonoBehaviour
             XGameConfigs.Car car = null;
             int racerNum = allRacers.Length;
 
-            Transform show = null;
+            Transform row = null;
 
             // Rows below the racer count are filled with AI drivers, and each one gets a newly
             // generated name. For example, 3 racers and 5 rows fill rows 0-2.
             for (int i = playerList.Length - 1; i >= 0; i--)
             {
-                show = playerList[i];
+                row = playerList[i];
 
                 if (i < racerNum)
                 {
                     car = XGameConfigs.instance.cars[allRacers[i].carIndex];
-                    show.gameObject.SetActive(true);
+                    row.gameObject.SetActive(true);
 
-                    show.Find("Car").GetComponent<Text>().text = car.name;
+                    row.Find("Car").GetComponent<Text>().text = car.name;
                     allRacers[i].name = XGlobal.instance.generateRacerName();
-                    show.Find("Name").GetComponent<Text>().text = allRacers[i].name;
+                    row.Find("Name").GetComponent<Text>().text = allRacers[i].name;
                 }
                 else
                 {
-                    show.gameObject.SetActive(false);
+                    row.gameObject.SetActive(false);
                 }
             }
 
@@ -217,10 +216,10 @@ public class UILoading : MonoBehaviour
             // the player is not listed.
             if (playerList.Length > racerNum)
             {
-                show = playerList[racerNum];
-                show.gameObject.SetActive(true);
-                show.Find("Car").GetComponent<Text>().text = XGameConfigs.instance.cars[LocalDB.curCarIdx].name;
-                show.Find("Name").GetComponent<Text>().text = "You";
+                row = playerList[racerNum];
+                row.gameObject.SetActive(true);
+                row.Find("Car").GetComponent<Text>().text = XGameConfigs.instance.cars[LocalDB.curCarIdx].name;
+                row.Find("Name").GetComponent<Text>().text = "You";
             }
 
 

@@ -100,8 +100,7 @@ public class UISelectMatch : BaseUI
                 throw new System.InvalidProgramException();
             }
 
-            Toggle t = enumer.Current;
-            UIMatchListItem mli = t.GetComponent<UIMatchListItem>();
+            UIMatchListItem mli = enumer.Current.GetComponent<UIMatchListItem>();
             // Skips the reload when the same item is reselected.
             if (selectedItem != mli)
             {
@@ -214,13 +213,12 @@ public class UISelectMatch : BaseUI
         XUtils.Tools.DestroyChildren(uiMatchItemRoot);
 
 
-        XGameConfigs.MatchLevel[] cfgLevels = XGameConfigs.instance.matchLevels;
-        XGameConfigs.MatchLevel cfgMatches = cfgLevels[XGlobal.curBigLv];
+        XGameConfigs.MatchLevel cfgLevel = XGameConfigs.instance.matchLevels[XGlobal.curBigLv];
 
         
 
-        trans.Find("Title/BG/Lab-StarCount").GetComponent<Text>().text = LocalDB.getBigLevelStar(XGlobal.curBigLv) + "/" + (cfgMatches.matches.Length * 3);
-        uiLevelName.text = cfgMatches.name;
+        trans.Find("Title/BG/Lab-StarCount").GetComponent<Text>().text = LocalDB.getBigLevelStar(XGlobal.curBigLv) + "/" + (cfgLevel.matches.Length * 3);
+        uiLevelName.text = cfgLevel.name;
 
         bool isBigLevelUnlocked = LocalDB.isBigLevelUnlocked(XGlobal.curBigLv);
         bool isBigLevelForceUnlocked = LocalDB.isBigLevelForceUnlocked(XGlobal.curBigLv);
@@ -229,10 +227,9 @@ public class UISelectMatch : BaseUI
 
         XGameConfigs.Match cfgMatch = null;
         UIMatchListItem item = null;
-        int cfgMatchesCount = cfgMatches.matches.Length;
-        for (int i = 0,len = cfgMatchesCount;i<len;i++)
+        for (int i = 0,len = cfgLevel.matches.Length;i<len;i++)
         {
-            cfgMatch = cfgMatches.matches[i];
+            cfgMatch = cfgLevel.matches[i];
             item = XUtils.Tools.instantiateUI(XGamePrefabs.instance.uiMatchListItem, uiMatchItemRoot).GetComponent<UIMatchListItem>();
             item.matchType.text = XGameConfigs.GetMatchTypeName(cfgMatch.type);
             item.fieldName.text = cfgMatch.showSceneName;
@@ -280,7 +277,7 @@ public class UISelectMatch : BaseUI
                     {
                         value = 0;
                     }
-                    uiMatchItemRoot.anchoredPosition = new Vector2(uiMatchItemRoot.anchoredPosition.x, uiMatchItemRoot.rect.height / cfgMatches.matches.Length * value);
+                    uiMatchItemRoot.anchoredPosition = new Vector2(uiMatchItemRoot.anchoredPosition.x, uiMatchItemRoot.rect.height / cfgLevel.matches.Length * value);
                 }
                 
             }, 0.15f);
@@ -290,8 +287,8 @@ public class UISelectMatch : BaseUI
             uiMatchItemRoot.anchoredPosition = new Vector2(uiMatchItemRoot.anchoredPosition.x, 0);
 
             unlockPanel.gameObject.SetActive(true);
-            unlockPanel.Find("BG/StarNum").GetComponent<Text>().text = LocalDB.totalStar + "/" + cfgMatches.unlockStarNum;
-            unlockPanel.Find("BG/MoneyNum").GetComponent<Text>().text = ((int)cfgMatches.unlockPrice.price).ToString();
+            unlockPanel.Find("BG/StarNum").GetComponent<Text>().text = LocalDB.totalStar + "/" + cfgLevel.unlockStarNum;
+            unlockPanel.Find("BG/MoneyNum").GetComponent<Text>().text = ((int)cfgLevel.unlockPrice.price).ToString();
 
         }
         // tweening stays true for 0.2 s after each reset.

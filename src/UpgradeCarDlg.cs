@@ -30,11 +30,11 @@ public class UpgradeCarDlg : BasePopupUI
         }
         else
         {
-            long ticks1 = DateTime.Now.Ticks;
+            long nowTicks = DateTime.Now.Ticks;
             // Seconds since 1970 in local time, because Ticks count 100-nanosecond units and
             // 10,000,000 of them make one second.
-            var ticks3 = (ticks1 - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
-            float curTimeCount = ticks3 - LocalDB.getFreeCoinStartTime();
+            var nowSeconds = (nowTicks - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
+            float curTimeCount = nowSeconds - LocalDB.getFreeCoinStartTime();
             // The button comes back 120 seconds after the stored start time. Started at 1000 and
             // opened at 1090, 30 seconds remain and it stays hidden.
             float leftTimeCount = XGlobal.XReadOnly.FREE_COIN_INTERVAL - curTimeCount;

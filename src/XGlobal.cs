@@ -302,7 +302,7 @@ public class XGlobal : MonoBehaviour
 			//为系统中的所有模块提供以通用数据为主的访问接口
 			if (XUser.instance == null)
 			{
-				XUser xUser = new XUser();
+				new XUser();
 			}
 
 			// Both name arrays come from the same JSON asset, and generateRacerName reads them
@@ -350,17 +350,17 @@ public class XGlobal : MonoBehaviour
 
 				XGameConfigs.MissionType missionType;
 
-				int idAuxIndex = 0;
+				int taskIdx = 0;
 				for (int i = 2; i < XGlobal.XReadOnly.ONE_DAY_TASK_NUM; i++)
 				{
-					idAuxIndex = idxArray[UnityEngine.Random.Range(0, idxArray.Count)];
-					taskIdxes[i] = idAuxIndex;
-					idxArray.Remove(idAuxIndex);
-					idxes += idAuxIndex + ",";
+					taskIdx = idxArray[UnityEngine.Random.Range(0, idxArray.Count)];
+					taskIdxes[i] = taskIdx;
+					idxArray.Remove(taskIdx);
+					idxes += taskIdx + ",";
 
-					missionType = XGameConfigs.instance.dailyTasks[idAuxIndex].type;
-					LocalDB.updateMissionProgress(missionType, MissionDlg.ContentType.Task, idAuxIndex, -9999999);
-					LocalDB.updateMissionRewardGetted(missionType, MissionDlg.ContentType.Task, idAuxIndex, false);
+					missionType = XGameConfigs.instance.dailyTasks[taskIdx].type;
+					LocalDB.updateMissionProgress(missionType, MissionDlg.ContentType.Task, taskIdx, -9999999);
+					LocalDB.updateMissionRewardGetted(missionType, MissionDlg.ContentType.Task, taskIdx, false);
 				}
 
 				// Drops the trailing comma, e.g. "0,1,5,3," becomes "0,1,5,3".
@@ -674,7 +674,7 @@ public class XGlobal : MonoBehaviour
 	/// <summary>
 	/// Grants a fixed 300 gold; the int that the event passes in is not used.
 	/// </summary>
-	private static void onFreeGoldSuccess(bool success, int gold)
+	private static void onFreeGoldSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeGoldSuccess;
 		if (success)
@@ -697,7 +697,7 @@ public class XGlobal : MonoBehaviour
 		RiseSdk.Instance.ShowRewardAd(100);
 	}
 
-	private static void onFreeDiamondSuccess(bool success, int diamond)
+	private static void onFreeDiamondSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeDiamondSuccess;
 		if (success)
@@ -721,7 +721,7 @@ public class XGlobal : MonoBehaviour
 		RiseSdk.Instance.ShowRewardAd(100);
 	}
 
-	private static void onFreeRepairSuccess(bool success, int num)
+	private static void onFreeRepairSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeRepairSuccess;
 		if (success)
@@ -749,7 +749,7 @@ public class XGlobal : MonoBehaviour
 		RiseSdk.Instance.ShowRewardAd(100);
 	}
 
-	private static void onFreeColorSuccess(bool success, int num)
+	private static void onFreeColorSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeColorSuccess;
 		if (success)
@@ -774,7 +774,7 @@ public class XGlobal : MonoBehaviour
 		RiseSdk.Instance.ShowRewardAd(100);
 	}
 
-	private static void onFreeWheelSuccess(bool success, int num)
+	private static void onFreeWheelSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeWheelSuccess;
 		if (success)
@@ -798,7 +798,7 @@ public class XGlobal : MonoBehaviour
 		RiseSdk.Instance.ShowRewardAd(100);
 	}
 
-	private static void onFreeTailSuccess(bool success, int num)
+	private static void onFreeTailSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeTailSuccess;
 		if (success)
@@ -821,7 +821,7 @@ public class XGlobal : MonoBehaviour
 		RiseSdk.Instance.ShowRewardAd(100);
 	}
 
-	private static void onFreeTrialCarSuccess(bool success, int num)
+	private static void onFreeTrialCarSuccess(bool success, int rewardId)
 	{
 		RiseSdkListener.OnRewardAdEvent -= onFreeTrialCarSuccess;
 		if (success)
