@@ -86,7 +86,7 @@ public class BaseUI : MonoBehaviour
 
         isDelay = true;
 
-        var isNormalAnimation = false;
+        var waitsForAnimation = false;
         // Only controllers with an enter delay of 0 or more count as something to wait for;
         // controllers that only have a normal delay are started, but no wait is held for them.
         for (var i = 0; i < AnimatorControlerList.Count; i++)
@@ -94,7 +94,7 @@ public class BaseUI : MonoBehaviour
             if (AnimatorControlerList[i].进场动画延时 >= 0)
             {
                 AnimatorControlerList[i].Show();
-                isNormalAnimation = true;
+                waitsForAnimation = true;
             }
             else if (AnimatorControlerList[i].普通动画延时 >= 0)
             {
@@ -103,7 +103,7 @@ public class BaseUI : MonoBehaviour
         }
 
         // With no enter animation to wait for, finish at once so the show callback still fires.
-        if (!isNormalAnimation)
+        if (!waitsForAnimation)
         {
             ShowAnimationEnd();
         }
@@ -154,17 +154,17 @@ public class BaseUI : MonoBehaviour
         }
 
         isDelay = true;
-        var isNormalAnimation = false;
+        var waitsForAnimation = false;
         for (var i = 0; i < AnimatorControlerList.Count; i++)
         {
             if (AnimatorControlerList[i].出场动画延时 >= 0)
             {
                 AnimatorControlerList[i].播放出场动画();
-                isNormalAnimation = true;
+                waitsForAnimation = true;
             }
         }
 
-        if (!isNormalAnimation)
+        if (!waitsForAnimation)
         {
             HideAnimationEnd();
         }

@@ -18,13 +18,13 @@ public class CarLightRay : MonoBehaviour {
 	void Update () {
 		// Turns the ray about its own up axis only: the local y part is removed so the ray faces
 		// the camera without tilting.
-		Vector3 a=mainCam.transform.position-transform.position;
-		Vector3 localP=this.transform.InverseTransformDirection (a);
+		Vector3 toCamera=mainCam.transform.position-transform.position;
+		Vector3 localP=this.transform.InverseTransformDirection (toCamera);
 		localP.y =0;
-		a = transform.TransformDirection (localP);
+		toCamera = transform.TransformDirection (localP);
 		// Applies the turn from the current forward to the flattened camera direction on top of
 		// the current rotation.
-		transform.rotation = Quaternion.FromToRotation (transform.forward,a) * transform.rotation;
+		transform.rotation = Quaternion.FromToRotation (transform.forward,toCamera) * transform.rotation;
 	}
 
 	void FixedUpdate(){

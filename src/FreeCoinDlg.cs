@@ -112,9 +112,9 @@ public class FreeCoinDlg : BasePopupUI
 		} else {
 			// Seconds since 1970-01-01 in local time; Ticks are 100 ns, so dividing by 10,000,000
 			// gives seconds.
-			long ct = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
+			long nowSeconds = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
 			// Coin cooldown is 120 s from the saved start; a start 30 s ago leaves 90 s.
-			goldRemainTime = XGlobal.XReadOnly.FREE_COIN_INTERVAL - (ct - LocalDB.getFreeCoinStartTime ());
+			goldRemainTime = XGlobal.XReadOnly.FREE_COIN_INTERVAL - (nowSeconds - LocalDB.getFreeCoinStartTime ());
 			if (goldRemainTime > 0) {
 				updateFreeCoinState (false);
 			} else {
@@ -129,9 +129,9 @@ public class FreeCoinDlg : BasePopupUI
 			freeDiamondBtn.transform.Find ("Text").gameObject.SetActive (true);
 			freeDiamondBtn.interactable = false;
 		} else {
-			long ct = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
+			long nowSeconds = (DateTime.Now.Ticks - TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1, 0, 0, 0)).Ticks) / 10000000;
 			// Diamond cooldown is 240 s from its own saved start time.
-			diamondRemainTime = XGlobal.XReadOnly.FREE_DIAMOND_INTERVAL - (ct - LocalDB.getFreeDiamondStartTime ());
+			diamondRemainTime = XGlobal.XReadOnly.FREE_DIAMOND_INTERVAL - (nowSeconds - LocalDB.getFreeDiamondStartTime ());
 			if (diamondRemainTime > 0) {
 				updateFreeDiamondState (false);
 			} else {

@@ -62,14 +62,14 @@ public class LoginRewardDlg : BasePopupUI
 			// loginDay is 1-based, so day 3 reads rewardSet[2]. Past the seventh day nothing is
 			// granted, but the claim is still cleared below.
 			if (LocalDB.loginDay - 1 < rewardSet.Length) {
-				var day = rewardSet[LocalDB.loginDay - 1];
-				var rewardType = day.reward1Type;
-				var rewardNum = day.reward1Num;
+				var dayReward = rewardSet[LocalDB.loginDay - 1];
+				var rewardType = dayReward.reward1Type;
+				var rewardNum = dayReward.reward1Num;
 				// A car the player already owns falls back to the second reward, so day 2 with car
 				// 4 already unlocked grants reward2 instead.
 				if (rewardType == LoginRewardType.Car && LocalDB.isCarUnlocked(rewardNum)) {
-					rewardType = day.reward2Type;
-					rewardNum = day.reward2Num;
+					rewardType = dayReward.reward2Type;
+					rewardNum = dayReward.reward2Num;
 				}
 
 				switch (rewardType) {

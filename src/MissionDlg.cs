@@ -71,17 +71,17 @@ public class MissionDlg : BasePopupUI {
 		originItem.gameObject.SetActive(true);
 		for (int loop = 0; loop < 2; loop++) {
 			MissionItem item = null;
-			ContentType tp = ContentType.None;
+			ContentType contentType = ContentType.None;
 			Transform panel = taskPanel;
 			if (loop == 0) {
-				tp = ContentType.Task;
+				contentType = ContentType.Task;
 				panel = taskPanel;
 				missions = new XGameConfigs.MissionSet[XGlobal.instance.taskIdxes.Length];
 				for (int i = 0, max = missions.Length; i < max; i++) {
 					missions[i] = XGameConfigs.instance.dailyTasks[XGlobal.instance.taskIdxes[i]];
 				}
 			} else {
-				tp = ContentType.Achieve;
+				contentType = ContentType.Achieve;
 				panel = achievePanel;
 				missions = XGameConfigs.instance.achievements;
 			}
@@ -96,7 +96,7 @@ public class MissionDlg : BasePopupUI {
 					// behind the panel.
 					pos.z = 0;
 					item.transform.localPosition = pos;
-					if (tp == ContentType.Task) {
+					if (contentType == ContentType.Task) {
 						taskItems.Add(item);
 					} else {
 						achieveItems.Add(item);

@@ -41,10 +41,10 @@ public class MissionItem : BasePopupUI {
 	}
 	
 	public void onGetReward() {
-		float reward = 0;
+		float vipBonus = 0;
 		// A negative vipLv means no VIP bonus, so the multiplier stays at 1.
 		if (LocalDB.vipLv >= 0) {
-			reward = XGlobal.instance.vipSet[LocalDB.vipLv].achievementReward;
+			vipBonus = XGlobal.instance.vipSet[LocalDB.vipLv].achievementReward;
 		}
 		// Starts from the achievement entry and is replaced when the row is a task. itemId must be
 		// a valid index in the achievements table too.
@@ -52,16 +52,16 @@ public class MissionItem : BasePopupUI {
 		if (type == MissionDlg.ContentType.Task) {
 			mission = XGameConfigs.instance.dailyTasks[itemId];
 			if (LocalDB.vipLv >= 0) {
-				reward = XGlobal.instance.vipSet[LocalDB.vipLv].taskReward;
+				vipBonus = XGlobal.instance.vipSet[LocalDB.vipLv].taskReward;
 			}
 		}
 
 		if (mission.reward.priceType == XGameConfigs.PriceType.Gold) {
 			// The payout is the base price times (1 + VIP bonus), rounded down. For example, 100
 			// gold with a 0.25 bonus gives 125, and 0.33 gives 133.
-			LocalDB.updateGold((int)(mission.reward.price * (1 + reward)));
+			LocalDB.updateGold((int)(mission.reward.price * (1 + vipBonus)));
 		} else if (mission.reward.priceType == XGameConfigs.PriceType.Diamond) {
-			LocalDB.updateDiamond((int)(mission.reward.price * (1 + reward)));
+			LocalDB.updateDiamond((int)(mission.reward.price * (1 + vipBonus)));
 		}
 		MsgFacade.sendMsg(MsgFacade.MsgType.UpdateNums, null, null);
 		
@@ -71,30 +71,30 @@ public class MissionItem : BasePopupUI {
 		updateState(itemId, itemIndex, type);
 	}
 
-	public void updateState(int id, int index, MissionDlg.ContentType tp) {
+	public void updateState(int id, int index, MissionDlg.ContentType contentType) {
 		itemId = id;
 		itemIndex = index;
-		type = tp;
-		float reward = 0;
+		type = contentType;
+		float vipBonus = 0;
 		if (LocalDB.vipLv >= 0) {
-			reward = XGlobal.instance.vipSet[LocalDB.vipLv].achievementReward;
+			vipBonus = XGlobal.instance.vipSet[LocalDB.vipLv].achievementReward;
 		}
 		XGameConfigs.MissionSet mission = XGameConfigs.instance.achievements[id];
-		if (tp == MissionDlg.ContentType.Task) {
+		if (contentType == MissionDlg.ContentType.Task) {
 			mission = XGameConfigs.instance.dailyTasks[id];
 			if (LocalDB.vipLv >= 0) {
-				reward = XGlobal.instance.vipSet[LocalDB.vipLv].taskReward;
+				vipBonus = XGlobal.instance.vipSet[LocalDB.vipLv].taskReward;
 			}
 		}
 
 		XGameConfigs.MissionType missionType = mission.type;
-		int curProgress = LocalDB.getMissionProgress(missionType, tp, id);
-		XGameConfigs.CarPrice cost = mission.reward;
+		int curProgress = LocalDB.getMissionProgress(missionType, contentType, id);
+		XGameConfigs.CarPrice rewardPrice = mission.reward;
 		nameTxt.text = mission.missionName;
 		describTxt.text = mission.describe.Replace("{num}", mission.completeNum.ToString());
 		// The shown progress is capped at the goal, so 12 of 10 reads "10/10".
 		progressTxt.text = (curProgress > mission.completeNum ? mission.completeNum : curProgress) + "/" + mission.completeNum;
-		rewardGetted = LocalDB.isMissionRewardGetted(missionType, tp, id);
+		rewardGetted = LocalDB.isMissionRewardGetted(missionType, contentType, id);
 		completed = curProgress >= mission.completeNum;
 		if (rewardGetted) {
 			gold.gameObject.SetActive(false);
@@ -103,11 +103,11 @@ public class MissionItem : BasePopupUI {
 			completeObj.transform.Find("Hook").gameObject.SetActive(true);
 			getRewardBtn.SetActive(false);
 		} else {
-			gold.gameObject.SetActive(cost.priceType == XGameConfigs.PriceType.Gold);
-			diamond.gameObject.SetActive(cost.priceType == XGameConfigs.PriceType.Diamond);
+			gold.gameObject.SetActive(rewardPrice.priceType == XGameConfigs.PriceType.Gold);
+			diamond.gameObject.SetActive(rewardPrice.priceType == XGameConfigs.PriceType.Diamond);
 			// Both reward labels are filled in, but only the one matching priceType is visible.
-			gold.Find("Text").GetComponent<Text>().text = ((int)(cost.price * (1 + reward))).ToString();
-			diamond.Find("Text").GetComponent<Text>().text = ((int)(cost.price * (1 + reward))).ToString();
+			gold.Find("Text").GetComponent<Text>().text = ((int)(rewardPrice.price * (1 + vipBonus))).ToString();
+			diamond.Find("Text").GetComponent<Text>().text = ((int)(rewardPrice.price * (1 + vipBonus))).ToString();
 			gettedObj.SetActive(false);
 			completeObj.transform.Find("Hook").gameObject.SetActive(completed);
 			getRewardBtn.SetActive(true);

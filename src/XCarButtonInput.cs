@@ -56,12 +56,12 @@ public class XCarButtonInput : XCarInput, IPointerDownHandler, IPointerUpHandler
 		return btnName == "BtnL" || btnName == "BtnR";
 	}
 
-	private bool otherPressed(bool steerBtn)
+	private bool otherPressed(bool findSteer)
 	{
 		foreach (Transform t in transform.parent)
 		{
 			XCarInput input = t.GetComponent<XCarInput>();
-			if (input != null && input.pressed && (steerBtn ? isSteer(t.name) : t.name.StartsWith("BtnBrake")))
+			if (input != null && input.pressed && (findSteer ? isSteer(t.name) : t.name.StartsWith("BtnBrake")))
 			{
 				return true;
 			}

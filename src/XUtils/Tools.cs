@@ -39,7 +39,7 @@ namespace XUtils
 
 		public static RectTransform InstantiateRectTransform(RectTransform original, Transform parent, Vector2 anchoredPosition, Vector3 scale)
 		{
-			RectTransform rt = ((GameObject)Object.Instantiate(original.gameObject)).GetComponent<RectTransform>();
+			RectTransform rt = Object.Instantiate(original.gameObject).GetComponent<RectTransform>();
 			rt.SetParent(parent, false);
 			rt.anchoredPosition = anchoredPosition;
 			rt.localScale = scale;
